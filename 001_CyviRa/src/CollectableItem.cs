@@ -1,0 +1,74 @@
+using System;
+using UnityEngine;
+
+using CyviRa.Tools;
+using Random = UnityEngine.Random;
+
+/// <summary>
+/// Base pickup that hovers and spins its pivot while enabled; touching the player plays the collect
+/// sound, runs Collect, then hides the item.
+/// </summary>
+public class CollectableItem : MonoBehaviour, IUpdateable 
+{
+    [Header("Properties")]
+    [SerializeField]
+    private Transform _pivot;
+
+    [SerializeField]
+    private float _hoverSpeed;
+
+    [SerializeField]
+    private float _hoverMagnitude;
+
+    [SerializeField]
+    private float _rotationSpeed;
+
+    [SpaceAttribute] 
+    [Header("Audio")]
+    [SerializeField]
+    private AudioClip _collectAudio;
+
+    private void OnEnable()
+    {
+        // Registered only while enabled so the update manager never ticks a hidden item.
+        UpdateManager.Instance.AddObject(this);
+    }
+
+    private void OnDisable()
+    {
+        UpdateManager.Instance.RemoveObject(this);
+    }
+
+    private void OnTriggerEnter(Collider other)
+    {
+        if (other.tag == "Player")
+        {
+            // Sound plays at the camera so it is heard at full volume wherever the pivot is.
+            SoundManager.Instance.PlayOnceSound(_collectAudio, Camera.main.transform.position, SoundManager.audioLayer.SFX);
+
+            Collect();
+
+            // Deactivating also unregisters from updates through OnDisable, so each item is
+            // collected once.
+            gameObject.SetActive(false);
+        }
+    }
+
+    protected virtual void Collect()
+    {
+    }
+
+    public void ManagedUpdate()
+    {
+        // The sine term is added to the current height every frame, so the offset accumulates
+        // instead of oscillating around a fixed point.
+        _pivot.position = new Vector3(_pivot.position.x, 
+                                      _pivot.position.y + 
+                                      (Mathf.Sin(Time.time * _hoverSpeed) * _hoverMagnitude), 
+                                      _pivot.position.z);
+
+        _pivot.Rotate(Vector3.up * _rotationSpeed * Time.deltaTime);
+    }
+
+    public void ManagedFixedUpdate() { }
+}

@@ -1,0 +1,51 @@
+using CrazyMinnow.SALSA;
+using CrazyMinnow.SALSA.TextSync;
+using Crosstales.RTVoice;
+using Crosstales.RTVoice.Model;
+using UnityEngine;
+
+namespace CrazyMinnow.SALSA.RTVoice
+{
+	/// <summary>
+	/// AddComponentMenu lists this under the given path in the Add Component menu.
+	/// </summary>
+	[AddComponentMenu("Crazy Minnow Studio/SALSA/LipSync/Salsa_RTVoice_Native_iOS")]
+	public class Salsa_RTVoice_Native_iOS : MonoBehaviour
+	{
+		private void Awake()
+		{
+		}
+
+		private void Start()
+		{
+		}
+
+		private void OnEnable()
+		{
+		}
+
+		private void OnDisable()
+		{
+		}
+
+		private void Speaker_OnSpeakCurrentWord(Wrapper wrapper, string[] speechTextArray, int wordIndex)
+		{
+		}
+
+		private void LateUpdate()
+		{
+		}
+
+		public SalsaTextSync textSync;
+
+		public string speakText;
+
+		public bool speak;
+
+		public bool usePreferredSalsaSettings;
+
+		private Salsa salsa;
+
+		private string uid;
+	}
+}

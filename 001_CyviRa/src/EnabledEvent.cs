@@ -1,0 +1,16 @@
+using UnityEngine;
+using UnityEngine.Events;
+
+public class EnabledEvent : MonoBehaviour {
+	[SerializeField]
+	private UnityEvent _onEnable;
+	[SerializeField]
+	private UnityEvent _onDisable;
+	/// <summary>
+	/// Unity calls OnEnable and OnDisable on every activation change, not just once.
+	/// </summary>
+	void OnEnable() {
+	}
+	void OnDisable() {
+	}
+}

@@ -1,0 +1,21 @@
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using UnityEngine.Events;
+
+#nullable disable
+public class RandomChanceEvent : MonoBehaviour
+{
+  /// <summary>
+  /// A percentage from 0 to 100, not a 0–1 fraction: 25 means one in four.
+  /// </summary>
+  [Range(0.0f, 100f)]
+  [SerializeField]
+  private float _chances;
+  [SerializeField]
+  private UnityEvent _event;
+
+  [MethodImpl(MethodImplOptions.NoInlining)]
+  public void Trigger()
+  {
+  }
+}

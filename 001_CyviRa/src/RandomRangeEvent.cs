@@ -1,0 +1,20 @@
+using System.Runtime.CompilerServices;
+using CyviRa.Utilities;
+using UnityEngine;
+
+#nullable disable
+public partial class RandomRangeEvent : MonoBehaviour
+{
+  [SerializeField]
+  private AdvanceRange _range;
+  [SerializeField]
+  private RandomRangeEvent.floatEvent _onTrigger;
+
+  /// <summary>
+  /// Public and parameterless, so other UnityEvents can call it from the Inspector.
+  /// </summary>
+  [MethodImpl(MethodImplOptions.NoInlining)]
+  public void Trigger()
+  {
+  }
+}

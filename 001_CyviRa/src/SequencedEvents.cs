@@ -1,0 +1,21 @@
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using UnityEngine.Events;
+
+#nullable disable
+public class SequencedEvents : MonoBehaviour
+{
+  [SerializeField]
+  private bool _repeat;
+  [SerializeField]
+  private UnityEvent[] _events;
+  /// <summary>
+  /// Not serialized, so it starts at 0 whenever the component is created or loaded.
+  /// </summary>
+  private int _currentEvent;
+
+  [MethodImpl(MethodImplOptions.NoInlining)]
+  public void Trigger()
+  {
+  }
+}

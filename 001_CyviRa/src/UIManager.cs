@@ -1,0 +1,127 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Events;
+using CyviRa.UI;
+using CyviRa.Input;
+using CyviRa.Systems;
+using TMPro;
+using Crosstales.RTVoice.Model;
+using DG.Tweening;
+
+public partial class UIManager : MonoBehaviour
+{
+    private static UIManager _instance;
+
+    [SerializeField] private DynamicBarBase _healthbar;
+    [SerializeField] private TextMeshProUGUI _pickItemsText;
+    [SerializeField, Tooltip("Format with {0} collected and {1} total")] private string _pickItemTextFormat;
+    [SerializeField] private UnityEvent _onItemPicked;
+
+    [Header("Subtitles")]
+    [Space]
+    [SerializeField] private TextMeshProUGUI _subtitles;
+    [SerializeField] private SubtitlesEvent _onSubtitles;
+
+    [Header("Gun")]
+    [Space]
+    [SerializeField] private GameObject _gunUI;
+    [SerializeField] private TextMeshProUGUI _mag, _ammo;
+
+    public static UIManager Instance => _instance;
+
+    /// <summary>
+    /// The last instance to wake becomes the static instance; it is never cleared.
+    /// </summary>
+    private void Awake()
+    {
+        _instance = this;
+    }
+
+    void Start()
+    {
+        // The hit arguments are ignored; health is always reread from the game manager.
+        GameManager.onPlayerHit += (o, v) => RefreshHealth();
+        GameManager.onPlayerHealthChanged += RefreshHealth;
+
+        SubtitlesManager.onSubtitles += OnSubtitles;
+
+        // Range must be set before any refresh so the bar scales to max health.
+        _healthbar.SetMinMax(0, GameManager.Instance.maxPlayerHealth);
+
+        Player.onPlayerPickedWeapon += OnPickWeapon;
+        Player.onPlayerAmmoChanged += OnConsumeAmmo;
+
+        MusicManager.Instance.Play();
+    }
+
+    private void OnDestroy()
+    {
+        MusicManager.Instance.Stop();
+    }
+
+    private void OnSubtitles(Wrapper wrapper)
+    {
+        // Both branches make the same call; the TTS branch also shows the subtitle label.
+        if ( wrapper.Type == Wrapper.ContentType.TTS)
+        {
+            _subtitles.enabled = true;
+
+            string[] speechTextArray = SubtitlesManager.Instance.GetSpeechTextArray(wrapper.Text);
+
+            SubtitlesManager.Instance.speakCurrentWordMethod(wrapper, speechTextArray, 0);
+        }
+        else
+        {
+            string[] speechTextArray = SubtitlesManager.Instance.GetSpeechTextArray(wrapper.Text);
+
+            SubtitlesManager.Instance.speakCurrentWordMethod(wrapper, speechTextArray, 0);
+        }
+    }
+
+    private void speakCurrentWordMethod(Wrapper wrapper, string[] speechTextArray, int wordIndex)
+    {
+        // Each pass overwrites the text, so only the last marked entry stays visible.
+        foreach (string s in SubtitlesManager.Instance.MarkedText)
+        {
+            _subtitles.text = s;
+        }
+    }
+
+    private void RefreshHealth()
+    {
+        _healthbar.SetValue(GameManager.Instance.playerHealth);
+    }
+
+    private void OnPickWeapon(Player.weaponType type, int ammo)
+    {
+        // The gun panel is hidden only for the none weapon type, yet the magazine text is still
+        // updated.
+        _gunUI.SetActive(type != Player.weaponType.none);
+        _mag.text = ammo.ToString();
+    }
+
+    private void OnConsumeAmmo(int amount)
+    {
+        _mag.text = amount.ToString();
+    }
+
+    private void RefreshWeapons()
+    {
+
+    }
+
+    public void ItemPicked(int collected, int total)
+    {
+        // The format must use {0} and {1}; a missing placeholder drops that number, an invalid one
+        // throws.
+        _pickItemsText.text = string.Format(_pickItemTextFormat, collected, total);
+
+        _onItemPicked?.Invoke();
+    }
+
+    public void ItemPicked(int collected)
+    {
+        // Total is the count of items to pick in the current level.
+        ItemPicked(collected, GameManager.Instance.level.itemsToPick.Length);
+    }
+}

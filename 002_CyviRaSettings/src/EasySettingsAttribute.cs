@@ -1,0 +1,15 @@
+using System;
+
+namespace CyviRa.Settings
+{
+    /// <summary>
+    /// Read from T's first own attribute; path joins displayPath and filename.
+    /// </summary>
+    public class EasySettingsAttribute : Attribute
+    {
+        public readonly string displayPath;
+        public readonly string filename;
+        public readonly string title;
+        public readonly string[] tags;
+    }
+}
