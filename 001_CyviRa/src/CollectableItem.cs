@@ -31,12 +31,12 @@ public class CollectableItem : MonoBehaviour, IUpdateable
     private void OnEnable()
     {
         // Registered only while enabled so the update manager never ticks a hidden item.
-        UpdateManager.Instance.AddObject(this);
+        UpdateManager.Instance.AddUpdateable(this);
     }
 
     private void OnDisable()
     {
-        UpdateManager.Instance.RemoveObject(this);
+        UpdateManager.Instance.RemoveUpdateable(this);
     }
 
     private void OnTriggerEnter(Collider other)

@@ -391,9 +391,9 @@ public class GameManager : MonoBehaviour
         if (_randomNoiseTimer == null)
             return;
 
-        // Update returns true when the interval has elapsed; the timer is reset for the next
+        // Tick returns true when the interval has elapsed; the timer is reset for the next
         // noise.
-        if (_randomNoiseTimer.Update())
+        if (_randomNoiseTimer.Tick())
         {
             SoundManager.Instance.PlayRandomNoise(_player.transform.position);
 
@@ -410,7 +410,7 @@ public class GameManager : MonoBehaviour
         // While the power is off, only the outage duration is counted; the other timers pause.
         if (_electricityIsOff)
         {
-            if (_electricityOffDuration.Update())
+            if (_electricityOffDuration.Tick())
             {
                 _electricityIsOff = false;
                 _electricityOffTimer.Reset();
@@ -423,7 +423,7 @@ public class GameManager : MonoBehaviour
         }
 
         // A power cut can start only outside a flicker phase.
-        if (!_lightsAreFlickering && _electricityOffTimer.Update())
+        if (!_lightsAreFlickering && _electricityOffTimer.Tick())
         {
             _electricityIsOff = true;
             _electricityOffDuration.Reset();
@@ -434,7 +434,7 @@ public class GameManager : MonoBehaviour
             return;
         }
 
-        if (!_lightsFlickeringTimer.Update())
+        if (!_lightsFlickeringTimer.Tick())
         {
             if (_lightsAreFlickering)
             {

@@ -57,7 +57,7 @@ public class Lamp : MonoBehaviour, IUpdateable
     {
         Init();
 
-        UpdateManager.Instance.AddObject(this);
+        UpdateManager.Instance.AddUpdateable(this);
 
         // The game manager may not exist yet; AddLamp then applies the level's lamp setting.
         if (GameManager.Instance != null)
@@ -66,7 +66,7 @@ public class Lamp : MonoBehaviour, IUpdateable
 
     private void OnDisable()
     {
-        UpdateManager.Instance.RemoveObject(this);
+        UpdateManager.Instance.RemoveUpdateable(this);
 
         if (GameManager.Instance != null)
             GameManager.Instance.RemoveLamp(this);

@@ -25,4 +25,7 @@ public partial class LifetimeEvent : MonoBehaviour
   public void Trigger()
   {
   }
+
+  [System.Serializable]
+  public class floatEvent : UnityEvent<float> { }
 }

@@ -5,11 +5,18 @@ public class MonoSingleton<T> : MonoBehaviour where T : MonoBehaviour
     // Variables
     private static T m_Instance;
     /// <summary>
-    /// Nothing here assigns m_Instance, so the getter returns null unless another class sets it.
+    /// Set in Awake; a subclass whose own Awake hides this one is found in the scene on first use.
     /// </summary>
     public static T Instance {
         get { 
+            if (m_Instance == null)
+                m_Instance = FindObjectOfType<T>();
             return m_Instance;
         }
+    }
+
+    protected void Awake()
+    {
+        m_Instance = this as T;
     }
 }

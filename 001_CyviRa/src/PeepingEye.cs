@@ -29,8 +29,8 @@ public class PeepingEye : MonoBehaviour, IUpdateable
 
     private float _startTime = default;
     private int _chosenPattern = default;
-    private Timer _waitTimer = default;
-    private Timer _eyeWaitTimer = default;
+    private float _waitTimer = default;
+    private float _eyeWaitTimer = default;
 
     private bool _close = default;
     private Vector3 _originalScale = default;
@@ -46,11 +46,13 @@ public class PeepingEye : MonoBehaviour, IUpdateable
     private void OnEnable()
     {
         RestartLid();
+        UpdateManager.Instance.AddUpdateable(this);
     }
 
     private void OnDisable() 
     {
         StopAllCoroutines();
+        UpdateManager.Instance.RemoveUpdateable(this);
     }
 
     public void ManagedFixedUpdate() { }
@@ -116,7 +118,7 @@ public class PeepingEye : MonoBehaviour, IUpdateable
             else
                 _chosenEyeTarget++;
 
-            _eyeWaitTimer = _eyeMovementDelay.GetRandom;
+            _eyeWaitTimer = _eyeMovementDelay.GetRandom();
         }
     }
 
@@ -144,6 +146,6 @@ public class PeepingEye : MonoBehaviour, IUpdateable
                 break;
         }
 
-        _waitTimer += _delay.GetRandom;
+        _waitTimer += _delay.GetRandom();
     }
 }

@@ -9,9 +9,10 @@ public class PlacedProps : PropHandler
     protected override void OnSpawn(Room room)
     {
         var i = 0;
-        // The loop count comes from comparing with _maxProps, while i is never changed, so every
+        var count = _maxProps.GetRandomInt();
+        // The loop count is drawn once from _maxProps, while i is never changed, so every
         // spawned prop uses the first entry in _props.
-        for(int j = 0; j < _maxProps; j++)
+        for(int j = 0; j < count; j++)
         {
             var propData = _props[i];
             // Priority is ceiling, then face-against-wall, then stick-to-wall, and floor when none

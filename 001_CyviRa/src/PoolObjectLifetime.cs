@@ -8,11 +8,11 @@ public class PoolObjectLifetime : MonoBehaviour, IUpdateable {
     private bool _spawned;
 
     void OnEnable () {
-        UpdateManager.AddObject (this);
+        UpdateManager.Instance.AddUpdateable (this);
     }
 
     void OnDisable () {
-        UpdateManager.RemoveObject (this);
+        UpdateManager.Instance.RemoveUpdateable (this);
     }
 
     public void ManagedFixedUpdate () {
@@ -25,10 +25,10 @@ public class PoolObjectLifetime : MonoBehaviour, IUpdateable {
     /// </summary>
     public void ManagedUpdate () {
         if (!_spawned) {
-            _lifeTime.Start ();
+            _lifeTime.Reset ();
             _spawned = true;
         } else {
-            if (_lifeTime.GetStatus () == Timer.Status.Stop) {
+            if (!_lifeTime.Running) {
                 _spawned = false;
                 gameObject.SetActive (false);
             }

@@ -17,4 +17,7 @@ public partial class RandomRangeEvent : MonoBehaviour
   public void Trigger()
   {
   }
+
+  [System.Serializable]
+  public class floatEvent : UnityEngine.Events.UnityEvent<float> { }
 }

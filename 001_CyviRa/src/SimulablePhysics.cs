@@ -52,11 +52,11 @@ public partial class SimulablePhysics : MonoBehaviour, CyviRa.Tools.IUpdateable 
             );
         }
 
-        CyviRa.Tools.UpdateManager.AddObject (this);
+        CyviRa.Tools.UpdateManager.Instance.AddUpdateable (this);
     }
 
     void OnDisable () {
-        CyviRa.Tools.UpdateManager.RemoveObject (this);
+        CyviRa.Tools.UpdateManager.Instance.RemoveUpdateable (this);
     }
 
     public void Simulate () {

@@ -216,12 +216,12 @@ public class Stalker : MonoBehaviour, IDamageable
         _currentHealth = _health;
         // The timer does not start on its own. When it fires, it re-enters scary mode only if the
         // chance roll passes, then draws a fresh random duration.
-        _scaryDurationTimer = new Timer(duration: _scaryModeDuration.Random, auto: false, callback: () =>
+        _scaryDurationTimer = new Timer(duration: _scaryModeDuration.GetRandom(), auto: false, callback: () =>
         {
-            if (Random.value <= _scaryModeDuration.Chance)
+            if (Random.value <= _scaryEmoteChance)
             {
                 SwitchScaryMode(true);
-                _scaryDurationTimer.SetDuration(_scaryModeDuration.Random);
+                _scaryDurationTimer.SetTime(_scaryModeDuration.GetRandom(), true);
             }
         });
     }
@@ -391,11 +391,11 @@ public class Stalker : MonoBehaviour, IDamageable
         if (!_scaryMode)
         {
             SwitchScaryMode(true);
-            _scaryDurationTimer.SetDuration(_scaryModeDuration.Random);
+            _scaryDurationTimer.SetTime(_scaryModeDuration.GetRandom(), true);
         }
         else
         {
-            _scaryDurationTimer.Restart();
+            _scaryDurationTimer.Reset();
         }
     }
 

@@ -14,4 +14,7 @@ public partial class TimedPatternEvent : MonoBehaviour {
 
 	public void Evaluate(float time) {
 	}
+
+	[System.Serializable]
+	public class intEvent : UnityEvent<int> { }
 }

@@ -241,7 +241,7 @@ public class WeaponHandler : MonoBehaviour {
                 _shot = false;
                 TryFire();
             }
-            else if (!_attackCooldown.ShouldIUse(deltaUsage: true, delta: Time.deltaTime))
+            else if (_attackCooldown.Tick(Time.deltaTime, true))
             {
                 _shot = false;
 
@@ -264,7 +264,7 @@ public class WeaponHandler : MonoBehaviour {
         }
         // Animation speed is the inverse of the cooldown length, so a 0.5 s cooldown plays at
         // double speed.
-        _animator.SetFloat("speed", 1 / _attackCooldown.Alarm);
+        _animator.SetFloat("speed", 1 / _attackCooldown.Time);
 
         // During flight the animator is off and the weapon is posed by hand, held behind and above
         // the player and facing the camera's forward direction.

@@ -11,5 +11,9 @@ namespace CyviRa.Settings
         public readonly string filename;
         public readonly string title;
         public readonly string[] tags;
+
+        public EasySettingsAttribute(bool readOnly = false)
+        {
+        }
     }
 }

@@ -80,8 +80,9 @@ namespace CyviRa.Settings
 
         private static string GetSettingsPath()
         {
+            var filename = Attribute.filename ?? typeof(T).Name;
             return string.IsNullOrWhiteSpace(Attribute.displayPath) ?
-                Attribute.filename : Path.Combine(Attribute.displayPath, Attribute.filename);
+                filename : Path.Combine(Attribute.displayPath, filename);
         }
 
         public abstract void RuntimeInit();

@@ -7,6 +7,9 @@ namespace CyviRa.Tools
     {
         public static UpdateManager Instance { get; private set; }
 
+        private readonly List<IUpdateable> updateList = new List<IUpdateable>();
+        private readonly List<IUpdateable> lateUpdateList = new List<IUpdateable>();
+
         /// <summary>
         /// A duplicate add makes the object run twice per frame.
         /// </summary>

@@ -100,5 +100,8 @@ namespace CyviRa.UI
         { }
         private void Update()
         { }
+
+        [System.Serializable]
+        public class floatEvent : UnityEngine.Events.UnityEvent<float> { }
     }
 }

@@ -22,27 +22,31 @@ namespace CyviRa.Utilities {
         public delegate void RandInt(int min, int max, ref int item);
 
 		public float GetRandom() {
-			return 0;
+			return Random.Range(_minRange, _maxRange);
 		}
 
+		/// <summary>
+		/// Both ends are included, so a 1 to 3 range gives 1, 2 or 3.
+		/// </summary>
 		public int GetRandomInt() {
-			return 0;
+			return Random.Range(Mathf.CeilToInt(_minRange), Mathf.FloorToInt(_maxRange) + 1);
 		}
 
         public void GetRandomIntCustom(RandInt randomGenerator, ref int result)
         {
+            randomGenerator(Mathf.CeilToInt(_minRange), Mathf.FloorToInt(_maxRange), ref result);
         }
 
 		public Vector2 GetRandomVector2() {
-			return Vector2.zero;
+			return new Vector2(GetRandom(), GetRandom());
 		}
 
 		public float Clamp(float value) {
-			return value;
+			return Mathf.Clamp(value, _minRange, _maxRange);
 		}
 
 		public int Clamp(int value) {
-			return value;
+			return Mathf.Clamp(value, Mathf.CeilToInt(_minRange), Mathf.FloorToInt(_maxRange));
 		}
 	}
 }

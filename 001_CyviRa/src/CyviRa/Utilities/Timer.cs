@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 
 namespace CyviRa.Utilities {
@@ -6,6 +7,23 @@ namespace CyviRa.Utilities {
 		[SerializeField]
 		private float _time;
 		private float _currentTime;
+		private Action _callback;
+
+		public Timer() {
+		}
+
+		/// <summary>
+		/// With auto the timer starts at once; otherwise it waits for Reset or SetTime. The callback
+		/// runs each time it runs out.
+		/// </summary>
+		public Timer(float duration, bool auto = true, Action callback = null) {
+			_time = duration;
+			_callback = callback;
+			if (auto)
+				Reset();
+			else
+				Clear();
+		}
 
 		public float Time {
 			get { return _time; }
@@ -24,31 +42,50 @@ namespace CyviRa.Utilities {
 		}
 
 		public void SetTime(float time, bool reset = false) {
+			_time = time;
+			if (reset)
+				Reset();
 		}
 
 		public bool Tick() {
-			return false;
+			return Tick(UnityEngine.Time.deltaTime, false);
 		}
 
 		public bool Tick(bool autoReset) {
-			return false;
+			return Tick(UnityEngine.Time.deltaTime, autoReset);
 		}
 
 		public bool Tick(float deltaTime) {
-			return false;
+			return Tick(deltaTime, false);
 		}
 
+		/// <summary>
+		/// Counts down a running timer; true on the tick it runs out, after which it starts over
+		/// with autoReset or stops.
+		/// </summary>
 		public bool Tick(float deltaTime, bool autoReset) {
-			return false;
+			if (!Running)
+				return false;
+			_currentTime -= deltaTime;
+			if (_currentTime > 0f)
+				return false;
+			if (autoReset)
+				Reset();
+			else
+				Clear();
+			_callback?.Invoke();
+			return true;
 		}
 
 		public void Reset() {
+			_currentTime = _time;
 		}
 
 		public void ResetRandom() {
 		}
 
 		public void Clear() {
+			_currentTime = -1f;
 		}
 	}
 }
