@@ -40,6 +40,12 @@ public class AudioSettings : EasySettingsProvider<AudioSettings>
     [SerializeField, Space]
     private AudioMixer _audioMixer;
 
+    [SerializeField, Range(0f, 1f), Tooltip("Stored SFX volume level, applied to the mixer when play starts.")]
+    private float SFX;
+
+    [SerializeField, Range(0f, 1f), Tooltip("Stored music volume level, applied to the mixer when play starts.")]
+    private float music;
+
     public AudioClip AmbientTrack => _ambientTrack;
     public AudioClip ChaseTrack => _chaseTrack;
     public AudioMixer AudioMixer => _audioMixer;

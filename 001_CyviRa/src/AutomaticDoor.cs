@@ -83,12 +83,12 @@ public partial class AutomaticDoor : MonoBehaviour {
     /// </summary>
     private IEnumerator openRoutine (bool open, bool direction) {
         float currentAngle =
-            open
+            !open
             ? _initialAngle + (_openAngle * (direction ? -1f : 1f))
             : _initialAngle + (_closeAngle * (direction ? -1f : 1f));
 
         float targetAngle =
-            open
+            !open
             ? _initialAngle + (_closeAngle * (direction ? -1f : 1f))
             : _initialAngle + (_openAngle * (direction ? -1f : 1f));
 
@@ -119,5 +119,9 @@ public partial class AutomaticDoor : MonoBehaviour {
         // The state is recorded only when the swing finishes, so a call made mid-swing still
         // toggles from the previous state.
         _opened = open;
+    }
+
+    private float angleDist (float from, float to) {
+        return Mathf.Abs (Mathf.DeltaAngle (from, to));
     }
 }

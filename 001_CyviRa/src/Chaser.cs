@@ -1,9 +1,10 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using CyviRa;
 using CyviRa.Utilities;
-using GameEvents;
 using UnityEngine;
 using Random = UnityEngine.Random;
 
@@ -11,7 +12,7 @@ using Random = UnityEngine.Random;
 /// <summary>
 /// Implements IDamageable so damage code can reach the chaser without knowing its concrete type.
 /// </summary>
-public class Chaser : MonoSingleton<Chaser>, IDamageable
+public class Chaser : MonoSingleton<Chaser>, IDamageable, Enemy
 {
   public float speed;
   public float unseenSpeed;
@@ -61,11 +62,13 @@ public class Chaser : MonoSingleton<Chaser>, IDamageable
   /// </summary>
   public Chaser.d_attack OnPlayerAttacked;
 
+  public GameObject model { get; private set; }
+
   public bool Chasing
   {
     [MethodImpl(MethodImplOptions.NoInlining)] get
     {
-      return false;
+      return chasing;
     }
   }
 
@@ -73,71 +76,271 @@ public class Chaser : MonoSingleton<Chaser>, IDamageable
   {
     [MethodImpl(MethodImplOptions.NoInlining)] get
     {
-      return false;
+      return _currentHealth <= 0;
     }
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]
   private void OnEnable()
   {
+    AddDamageable(this);
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]
   private void OnDisable()
   {
+    RemoveDamageable(this);
   }
 
+  /// <summary>
+  /// Seeing the chaser's room starts a chase of random length, unless one is on.
+  /// </summary>
   [MethodImpl(MethodImplOptions.NoInlining)]
   public void PlayerSawRoom(Room room)
   {
+    if (room != currentRoom || Dead)
+      return;
+    visible = true;
+    if (chasing)
+      return;
+    chasing = true;
+    remainingChaseTime = Random.Range(chaseTimeMinMax.x, chaseTimeMinMax.y);
+    timeToNextSound = Random.Range(timeBetweenChaseSoundsMinMax.x, timeBetweenChaseSoundsMinMax.y);
+    willTeleportWhenChasing = Random.value < chaseTeleportChance;
+    teleportedDuringChase = false;
+    PlayRandomSound(sawChaserRoomSounds);
+    MusicManager.Instance.PlayTrack(true);
   }
 
+  /// <summary>
+  /// In teleport mode the chaser jumps once per chase teleportRoomDistance rooms along its way to
+  /// the player's new room.
+  /// </summary>
   [MethodImpl(MethodImplOptions.NoInlining)]
   public void PlayerEnteredRoom(Room room)
   {
+    if (!chasing || !willTeleportWhenChasing || teleportedDuringChase)
+      return;
+    List<Room> path = PathTo(room);
+    if (path.Count == 0)
+      return;
+    teleportedDuringChase = true;
+    MoveToNextRoom(path[Mathf.Clamp(teleportRoomDistance, 1, path.Count) - 1], true);
   }
 
   /// <summary>
   /// [Optional] lets callers leave out room; the argument then arrives as null.
+  /// Without a room the chaser takes the way to the player through open doors, or a random open
+  /// door by chanceOfChoosingRandomEntry; unseen and not chasing, it may teleport to a random room.
   /// </summary>
   [MethodImpl(MethodImplOptions.NoInlining)]
   protected void MoveToNextRoom([Optional] Room room, bool teleport = false)
   {
+    if (room == null)
+    {
+      List<Room> neighbours = Neighbours(currentRoom);
+      if (!chasing && !visible && Random.value < chanceOfRandomTeleport)
+      {
+        room = RandomHiddenRoom();
+        teleport = true;
+      }
+      else if (neighbours.Count == 0)
+        return;
+      else
+      {
+        List<Room> path = PathTo(DungeonGenerator.Instance.currentRoom);
+        room = path.Count > 0 && Random.value >= chanceOfChoosingRandomEntry ? path[0] : neighbours[Random.Range(0, neighbours.Count)];
+      }
+    }
+    if (teleport)
+    {
+      transform.position = room.transform.position + worldOffset;
+      if (!_justSpawned)
+        source.PlayOneShot(teleportSound);
+    }
+    _justSpawned = false;
+    currentRoom = room;
+    visible = false;
+    if (room.Visualized)
+      PlayerSawRoom(room);
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]
   public void Initialize(Room startRoom)
   {
+    _justSpawned = true;
+    MoveToNextRoom(startRoom, true);
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]
   private void Awake()
   {
+    _collider = GetComponent<Collider>();
+    _ragdoll = GetComponentInChildren<Ragdoll>(true);
+    _currentHealth = GameplaySettings.Instance.GetChaserHealth(GameplaySettings.SelectedLevel);
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]
   private void Start()
   {
+    player = Player.Instance;
   }
 
+  /// <summary>
+  /// Walks to the centre of its room, or to the player in the same room, then on to the next
+  /// room; catching the player or running out of chase time sends it away to a hidden room.
+  /// </summary>
   [MethodImpl(MethodImplOptions.NoInlining)]
   private void Update()
   {
+    if (Dead)
+    {
+      // The ragdoll lies until the delay runs out, then the chaser despawns.
+      if (_despawnDelay.Tick())
+        gameObject.SetActive(false);
+      return;
+    }
+    if (currentRoom == null)
+      return;
+
+    if (chasing)
+    {
+      remainingChaseTime -= Time.deltaTime;
+      if (remainingChaseTime <= 0f)
+      {
+        StopChase();
+        MoveToNextRoom(RandomHiddenRoom(), true);
+        return;
+      }
+      timeToNextSound -= Time.deltaTime;
+      if (timeToNextSound <= 0f)
+      {
+        PlayRandomSound(chaseSounds);
+        timeToNextSound = Random.Range(timeBetweenChaseSoundsMinMax.x, timeBetweenChaseSoundsMinMax.y);
+      }
+    }
+
+    Vector3 target = currentRoom == DungeonGenerator.Instance.currentRoom ? player.transform.position : currentRoom.transform.position + worldOffset;
+    target.y = transform.position.y;
+    transform.position = Vector3.MoveTowards(transform.position, target, (visible ? speed : unseenSpeed) * Time.deltaTime);
+
+    Vector3 toPlayer = player.transform.position - transform.position;
+    toPlayer.y = 0f;
+    if (toPlayer.magnitude <= catchDistance)
+    {
+      source.PlayOneShot(hitPlayerSound);
+      OnPlayerAttacked?.Invoke();
+      StopChase();
+      MoveToNextRoom(RandomHiddenRoom(), true);
+    }
+    else if (transform.position == target)
+      MoveToNextRoom();
   }
 
+  /// <summary>
+  /// At no health the chaser falls as a ragdoll and despawns after the delay.
+  /// </summary>
   [MethodImpl(MethodImplOptions.NoInlining)]
   public void Damage(int damage, Vector3 hitPoint, float force)
   {
+    if (Dead)
+      return;
+    _currentHealth -= damage;
+    if (!Dead)
+      return;
+    if (chasing)
+      StopChase();
+    rend.enabled = false;
+    _collider.enabled = false;
+    _ragdoll.Activate(hitPoint, force);
+    _despawnDelay.Reset();
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]
   public void AddDamageable(IDamageable dmg)
   {
+    DamageablesManager.WorldDamageables[gameObject] = dmg;
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]
   public void RemoveDamageable(IDamageable dmg)
   {
+    DamageablesManager.WorldDamageables.Remove(gameObject);
+  }
+
+  [MethodImpl(MethodImplOptions.NoInlining)]
+  public void Initialize3DModel()
+  {
+    if (model == null)
+      model = rend.gameObject;
+  }
+
+  [MethodImpl(MethodImplOptions.NoInlining)]
+  private void StopChase()
+  {
+    chasing = false;
+    PlayRandomSound(stopChaseSounds);
+    MusicManager.Instance.PlayTrack(false);
+  }
+
+  [MethodImpl(MethodImplOptions.NoInlining)]
+  private void PlayRandomSound(AudioClip[] clips)
+  {
+    source.PlayOneShot(clips[Random.Range(0, clips.Length)]);
+  }
+
+  /// <summary>
+  /// Rooms joined to room through an open door.
+  /// </summary>
+  [MethodImpl(MethodImplOptions.NoInlining)]
+  private List<Room> Neighbours(Room room)
+  {
+    List<Room> res = new List<Room>();
+    List<Room.Exit> exits = room.Exits;
+    for (int i = 0; i < exits.Count; i++)
+    {
+      if (exits[i].neighbour != null && room.doors[i].doorIsOpen)
+        res.Add(exits[i].neighbour);
+    }
+    return res;
+  }
+
+  /// <summary>
+  /// The shortest way through open doors from the chaser's room to target, without the chaser's
+  /// room; empty when target is that room or cannot be reached.
+  /// </summary>
+  [MethodImpl(MethodImplOptions.NoInlining)]
+  private List<Room> PathTo(Room target)
+  {
+    Dictionary<Room, Room> previous = new Dictionary<Room, Room> { { currentRoom, null } };
+    Queue<Room> queue = new Queue<Room>();
+    queue.Enqueue(currentRoom);
+    while (queue.Count > 0 && !previous.ContainsKey(target))
+    {
+      Room room = queue.Dequeue();
+      foreach (Room next in Neighbours(room))
+      {
+        if (!previous.ContainsKey(next))
+        {
+          previous[next] = room;
+          queue.Enqueue(next);
+        }
+      }
+    }
+    List<Room> path = new List<Room>();
+    for (Room room = target; previous.ContainsKey(room) && room != currentRoom; room = previous[room])
+      path.Insert(0, room);
+    return path;
+  }
+
+  /// <summary>
+  /// A random room other than the player's, one the player does not see if there is any.
+  /// </summary>
+  [MethodImpl(MethodImplOptions.NoInlining)]
+  private Room RandomHiddenRoom()
+  {
+    return DungeonGenerator.Instance.dungeon.Cast<Room>().Where(r => r != DungeonGenerator.Instance.currentRoom)
+      .OrderBy(r => r.Visualized).ThenBy(r => Random.value).First();
   }
 
   /// <summary>

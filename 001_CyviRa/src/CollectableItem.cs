@@ -28,6 +28,14 @@ public class CollectableItem : MonoBehaviour, IUpdateable
     [SerializeField]
     private AudioClip _collectAudio;
 
+    [Header("Spawn")]
+    [Tooltip("The band of DungeonGenerator's 0 to 100 roll that places this item")]
+    public float minChance;
+    public float maxChance;
+
+    public bool isKey { get { return this is KeyItem; } }
+    public GameObject model { get { return _pivot.gameObject; } }
+
     private void OnEnable()
     {
         // Registered only while enabled so the update manager never ticks a hidden item.
@@ -44,13 +52,15 @@ public class CollectableItem : MonoBehaviour, IUpdateable
         if (other.tag == "Player")
         {
             // Sound plays at the camera so it is heard at full volume wherever the pivot is.
-            SoundManager.Instance.PlayOnceSound(_collectAudio, Camera.main.transform.position, SoundManager.audioLayer.SFX);
+            SFXManager.Instance.PlaySfx(_collectAudio, Camera.main.transform.position);
 
             Collect();
 
             // Deactivating also unregisters from updates through OnDisable, so each item is
             // collected once.
             gameObject.SetActive(false);
+
+            DungeonGenerator.Instance.CollectItem(this);
         }
     }
 

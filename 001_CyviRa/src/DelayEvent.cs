@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.Events;
@@ -17,11 +18,14 @@ public class DelayEvent : MonoBehaviour
   [MethodImpl(MethodImplOptions.NoInlining)]
   private void OnEnable()
   {
+    if (_autoStart)
+      Trigger();
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]
   public void Trigger()
   {
+    Trigger(_time);
   }
 
   /// <summary>
@@ -30,5 +34,13 @@ public class DelayEvent : MonoBehaviour
   [MethodImpl(MethodImplOptions.NoInlining)]
   public void Trigger(float time)
   {
+    _onStart.Invoke();
+    StartCoroutine(TimeOut(time));
+  }
+
+  private IEnumerator TimeOut(float time)
+  {
+    yield return new WaitForSeconds(time);
+    _onTimeOut.Invoke();
   }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.Advertisements;
 using UnityEngine.SceneManagement;
 using Random = UnityEngine.Random;
 
@@ -135,7 +134,7 @@ public class DungeonGenerator : MonoSingleton<DungeonGenerator>
         {
             Vector2Int coords = new Vector2Int(Random.Range(0, dungeonSize.x), Random.Range(0, dungeonSize.y));
             res = dungeon[coords.x, coords.y];
-        } while (res.visualized || puzzlePresent && !res.hasPuzzle ||
+        } while (res.Visualized || puzzlePresent && !res.hasPuzzle ||
                  Vector3.Distance(res.gameObject.transform.position, currentRoom.transform.position) < 50);
 
         return res;
@@ -184,6 +183,8 @@ public class DungeonGenerator : MonoSingleton<DungeonGenerator>
         timeToNextChange =
             Random.Range(timeBetweenChangesMinMax.x, timeBetweenChangesMinMax.y);
         _changingRoom = 0;
+        xDoorRotation = Quaternion.identity;
+        yDoorRotation = Quaternion.identity;
 
         //reset rooms and doors pools
         shatteredObjectsPool = new Dictionary<ShatteredObject, List<ShatteredObject>>()
@@ -208,18 +209,13 @@ public class DungeonGenerator : MonoSingleton<DungeonGenerator>
                 // rooms throws here.
                 dungeon[i, j] = rooms[CoordsToInt(new Vector2Int(i, j))];
                 dungeon[i, j].SetFinished(false);
+                dungeon[i, j].coords = new Vector2Int(i, j);
+                dungeon[i, j].doors = new Door[4];
+                dungeon[i, j].OnRoomVisualized += (visualizedRoom, visualized) => OnRoomVisualized?.Invoke(visualizedRoom, visualized);
             }
         }
 
         Room room;
-
-        // Sets the starting room of the game - using coordinates provided by developer
-        room = dungeon[startingRoom.x, startingRoom.y];
-        room.RandomizeRoom();
-        room.SetFinished(true);
-        room.Visualized(player == null);
-
-        currentRoom = room; //starting room
 
         // Puts doors between neighbouring rooms
         for (int i = 0; i < dungeonSize.x; i++)
@@ -238,6 +234,7 @@ public class DungeonGenerator : MonoSingleton<DungeonGenerator>
                             (dungeon[i, j].transform.position + dungeon[i + 1, j].transform.position) / 2, Vector3.back,
                             xDoorRotation,
                             new Vector3(0, wallHeight / 2, 0));
+                        ConnectRooms(xDoors[i + 1, j], dungeon[i, j], dungeon[i + 1, j], 2);
                     }
                 }
 
@@ -254,19 +251,37 @@ public class DungeonGenerator : MonoSingleton<DungeonGenerator>
                             (dungeon[i, j].transform.position + dungeon[i, j + 1].transform.position) / 2, Vector3.left,
                             yDoorRotation,
                             new Vector3(0, wallHeight / 2, 0));
+                        ConnectRooms(yDoors[i, j + 1], dungeon[i, j], dungeon[i, j + 1], 0);
                     }
                 }
             }
         }
 
+        // Builds every room around its doors with this level's materials
+        Material wallMaterial = GameManager.Instance.GetLevelMaterial(GraphicSettings.materialPairType.Wall);
+        Material floorMaterial = GameManager.Instance.GetLevelMaterial(GraphicSettings.materialPairType.Floor);
+        foreach (Room levelRoom in dungeon)
+        {
+            levelRoom.PlaceDoors();
+            levelRoom.Initialize(wallMaterial, floorMaterial, ceilingMaterial, roomAdditionalPrefab);
+        }
+
+        // Sets the starting room of the game - using coordinates provided by developer
+        room = dungeon[startingRoom.x, startingRoom.y];
+        RandomizeRoom(room);
+        room.SetFinished(true);
+        room.VisualizeRoom(player == null);
+
+        currentRoom = room; //starting room
+
+        // Example: a 4x3 dungeon needs 4 + 3 = 7 items.
+        _itemsNeeded = dungeonSize.x + dungeonSize.y;
         // One random instance is granted up front and removed, so the remaining list no longer
         // contains it; an empty list throws here.
         int randomItemIndex = Random.Range(0, _itemInstances.Count);
         _itemInstances[randomItemIndex].collected = true;
         CollectItem(_itemInstances[randomItemIndex].item);
         _itemInstances.RemoveAt(randomItemIndex);
-        // Example: a 4x3 dungeon needs 4 + 3 = 7 items.
-        _itemsNeeded = dungeonSize.x + dungeonSize.y;
         for (int i = 0; i < _itemsNeeded; i++)
         {
             // Up to 100 random draws; if all hit collected entries, the first uncollected entry is
@@ -292,6 +307,21 @@ public class DungeonGenerator : MonoSingleton<DungeonGenerator>
                 }
             }
         }
+
+        chaser.Initialize(GetRandomNonVisualizedRoom());
+    }
+
+    /// <summary>
+    /// Hands door to the rooms it joins: wall (0 Z+ or 2 X+) of room1 and the opposite wall of
+    /// room2.
+    /// </summary>
+    private void ConnectRooms(Door door, Room room1, Room room2, int wall)
+    {
+        door.room1 = room1;
+        door.room2 = room2;
+        door.Index = wall;
+        room1.doors[wall] = door;
+        room2.doors[wall + 1] = door;
     }
 
 
@@ -368,9 +398,17 @@ public class DungeonGenerator : MonoSingleton<DungeonGenerator>
         }
     }
 
+    /// <summary>
+    /// The room the player left is devisualized and the entered one visualized.
+    /// </summary>
     public void PlayerEntersRoom(Room room)
     {
+        if (currentRoom != room)
+            currentRoom.DevisualizeRoom();
         currentRoom = room;
+        room.VisualizeRoom();
+        chaser.PlayerSawRoom(room);
+        chaser.PlayerEnteredRoom(room);
     }
 
     /// <summary>
@@ -414,11 +452,11 @@ public class DungeonGenerator : MonoSingleton<DungeonGenerator>
 
             if (!dungeon[coords.x, coords.y].isFinished)
             {
-                dungeon[coords.x, coords.y].RandomizeRoom();
+                RandomizeRoom(dungeon[coords.x, coords.y]);
                 changedRooms.Add(CoordsToInt(coords));
                 _changedRooms.Add(dungeon[coords.x, coords.y]);
                 // While this is above zero, ChanginRoom is true and Update pauses the change
-                // timer.
+                // timer; the change ends once OnRoomsChanged has run below.
                 _changingRoom++;
             }
         }
@@ -426,7 +464,7 @@ public class DungeonGenerator : MonoSingleton<DungeonGenerator>
         // close the open doors of the first room
         foreach (Door door in dungeon[0, 0].doors)
         {
-            if (door.doorIsOpen)
+            if (door != null && door.doorIsOpen)
                 door.ToggleDoor();
         }
 
@@ -458,6 +496,9 @@ public class DungeonGenerator : MonoSingleton<DungeonGenerator>
                 yDoors[yChanges[i] % dungeonSize.x, yChanges[i] / dungeonSize.x].ToggleDoor();
             }
         }
+
+        OnRoomsChanged?.Invoke(_changedRooms);
+        _changingRoom = 0;
     }
 
     private int CoordsToInt(Vector2Int coords)
@@ -493,7 +534,9 @@ public class DungeonGenerator : MonoSingleton<DungeonGenerator>
         List<ShatteredObject> shatteredObjects = shatteredObjectsPool[prefab];
         if (shatteredObjects.Count == 0)
         {
-            return Instantiate(prefab);
+            ShatteredObject obj = Instantiate(prefab);
+            obj.prefab = prefab;
+            return obj;
         }
         else
         {
@@ -616,6 +659,7 @@ public class DungeonGenerator : MonoSingleton<DungeonGenerator>
     new void Awake()
     {
         base.Awake();
+        OnRoomVisualized += RoomVisualized;
 
         // Global shader state is set in Awake so it is in place before any Start runs.
         Shader.SetGlobalColor("ambientSoundColor", Color.black);

@@ -10,7 +10,9 @@ public class EnabledEvent : MonoBehaviour {
 	/// Unity calls OnEnable and OnDisable on every activation change, not just once.
 	/// </summary>
 	void OnEnable() {
+		_onEnable.Invoke();
 	}
 	void OnDisable() {
+		_onDisable.Invoke();
 	}
 }

@@ -1,4 +1,6 @@
+using System.Collections;
 using System.Collections.Generic;
+using CyviRa.ExperienceSystem;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
@@ -67,4 +69,91 @@ public class ExpPopup : MonoBehaviour
 
 	[SerializeField]
 	private UnityEvent _onDoubleRewards;
+
+	/// <summary>
+	/// Shows the experience earned, then moves the slider from the old to the new experience
+	/// through each level-up, showing its reward.
+	/// </summary>
+	public void Setup(int oldExp, int newExp, params GameManager.LevelUpInfo[] levelUps)
+	{
+		_container.SetActive(true);
+		_earnedExp.text = (newExp - oldExp).ToString();
+
+		StartCoroutine(SliderRoutine(oldExp, newExp, levelUps));
+	}
+
+	private IEnumerator SliderRoutine(int oldExp, int newExp, GameManager.LevelUpInfo[] levelUps)
+	{
+		// Unscaled, like the panel's own delay, so the slider moves while the game is stopped.
+		yield return new WaitForSecondsRealtime(_sliderDelay);
+
+		_onSliderStart.Invoke();
+
+		float exp = oldExp;
+		float speed = _sliderSpeed;
+
+		for (int i = 0; i < levelUps.Length; i++)
+		{
+			GameManager.LevelUpInfo levelUp = levelUps[i];
+
+			_levelText.text = (levelUp.leveledUp ? levelUp.newLevel - 1 : levelUp.newLevel).ToString();
+			_previousLevelExp.text = levelUp.previousLevelExp.ToString();
+			_nextLevelExp.text = levelUp.nextLevelExp.ToString();
+			_expSlider.minValue = levelUp.previousLevelExp;
+			_expSlider.maxValue = levelUp.nextLevelExp;
+
+			// A level-up fills the slider to its threshold; the last level stops at the new experience.
+			float target = levelUp.leveledUp ? levelUp.nextLevelExp : newExp;
+			exp = Mathf.Max(exp, levelUp.previousLevelExp);
+			_expSlider.value = exp;
+
+			while (exp < target)
+			{
+				speed += _sliderAcceleration * Time.unscaledDeltaTime;
+				exp = Mathf.MoveTowards(exp, target, speed * Time.unscaledDeltaTime);
+				_expSlider.value = exp;
+
+				yield return null;
+			}
+
+			if (levelUp.leveledUp)
+			{
+				_levelText.text = levelUp.newLevel.ToString();
+
+				if (levelUp.reward != null)
+					ShowReward(levelUp.reward);
+
+				_onLevelUp.Invoke();
+			}
+		}
+
+		_onSliderEnd.Invoke();
+		_finalEvent.Invoke();
+	}
+
+	/// <summary>
+	/// A reward already shown adds its amount to the same entry; a new one gets an entry made from
+	/// the template.
+	/// </summary>
+	private void ShowReward(RewardInfo reward)
+	{
+		LevelRewardBase rewardSystem = GameplaySettings.Instance.ExpSystem.RewardSystem;
+		Sprite icon = (reward.special ? rewardSystem.SpecialRewards : rewardSystem.NormalRewards)[reward.id].icon;
+
+		_rewardIcon.sprite = icon;
+
+		if (_itemRewards == null)
+			_itemRewards = new List<ExpPopupReward>();
+
+		ExpPopupReward item = _itemRewards.Find(r => r.Matches(reward));
+		if (item == null)
+		{
+			item = Instantiate(_itemRewardTemplate, _itemRewardTemplate.transform.parent);
+			item.gameObject.SetActive(true);
+			item.Setup(reward, icon);
+			_itemRewards.Add(item);
+		}
+
+		item.AddAmount(reward.amount);
+	}
 }

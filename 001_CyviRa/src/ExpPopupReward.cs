@@ -1,3 +1,4 @@
+using CyviRa.ExperienceSystem;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -18,4 +19,24 @@ public class ExpPopupReward : MonoBehaviour
 	private int _id;
 
 	private int _currentAmount;
+
+	public bool Matches(RewardInfo reward)
+	{
+		return reward.special == _special && reward.id == _id;
+	}
+
+	public void Setup(RewardInfo reward, Sprite icon)
+	{
+		_special = reward.special;
+		_id = reward.id;
+		_icon.sprite = icon;
+		_currentAmount = 0;
+		_amount.text = _currentAmount.ToString();
+	}
+
+	public void AddAmount(int amount)
+	{
+		_currentAmount += amount;
+		_amount.text = _currentAmount.ToString();
+	}
 }

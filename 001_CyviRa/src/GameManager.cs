@@ -131,7 +131,7 @@ public class GameManager : MonoBehaviour
         _electricityOffTimer = new Timer(Random.Range(60.0f, 120.0f));
         _electricityOffDuration = new Timer(Random.Range(10.0f, 20.0f));
 
-        Chaser.OnAttackPlayer += PlayerAttacked;
+        Chaser.Instance.OnPlayerAttacked += PlayerAttacked;
     }
 
     private void PlayerAttacked()
@@ -146,9 +146,7 @@ public class GameManager : MonoBehaviour
         }
 
         if (OnPlayerAttacked != null)
-             OnPlayerAttacked(Player.transform.position, 
-                              WorldManagement.Manager.player.CurrentNavmeshPosition, 
-                              WorldManagement.Manager.worldSearch);
+             OnPlayerAttacked();
 
     }
 
@@ -172,12 +170,20 @@ public class GameManager : MonoBehaviour
 
     public Material GetLevelMaterial(GraphicSettings.materialPairType type)
     {
+        // The level's pair is drawn on the first call, so every caller gets the same materials.
+        if (!_levelMaterialsRandomized)
+        {
+            GraphicSettings.MaterialPair pair = GraphicSettings.Instance.MaterialPairs[Random.Range(0, GraphicSettings.Instance.MaterialPairs.Length)];
+            _randomWallMaterial = pair.Walls;
+            _randomFloorMaterial = pair.Floor;
+            _levelMaterialsRandomized = true;
+        }
+
         switch (type)
         {
-            case GraphicSettings.materialPairType.random:
-                // Inside the random case the type is never floor, so the wall material is always
-                // returned.
-                return type == GraphicSettings.materialPairType.floor ? _randomFloorMaterial : _randomWallMaterial;
+            case GraphicSettings.materialPairType.Wall:
+            case GraphicSettings.materialPairType.Floor:
+                return type == GraphicSettings.materialPairType.Floor ? _randomFloorMaterial : _randomWallMaterial;
         }
 
         return null;
@@ -188,7 +194,7 @@ public class GameManager : MonoBehaviour
         _paused = !_paused;
 
         // Screen shake is stopped on both pausing and unpausing.
-        _screenShake.Stop(_screenShake.settings.fadeOutDuration);
+        _screenShake.Shake(-_screenShake.shakeIntensity, _screenShake.shakeDecay);
 
         if (OnPause != null)
             OnPause(_paused);
@@ -293,7 +299,7 @@ public class GameManager : MonoBehaviour
         _player.enabled = false;
 
         // Unsubscribing stops further attacks from changing health after the game ends.
-        Chaser.OnAttackPlayer -= PlayerAttacked;
+        Chaser.Instance.OnPlayerAttacked -= PlayerAttacked;
 
         LockCursor(false);
 
@@ -306,7 +312,7 @@ public class GameManager : MonoBehaviour
         _gameOver = true;
         _player.enabled = false;
 
-        Chaser.OnAttackPlayer -= PlayerAttacked;
+        Chaser.Instance.OnPlayerAttacked -= PlayerAttacked;
 
         LockCursor(false);
 
@@ -395,7 +401,7 @@ public class GameManager : MonoBehaviour
         // noise.
         if (_randomNoiseTimer.Tick())
         {
-            SoundManager.Instance.PlayRandomNoise(_player.transform.position);
+            SFXManager.Instance.PlaySfx(AudioSettings.Instance.GetRandomNoise(), _player.transform.position);
 
             _randomNoiseTimer.Reset();
         }
@@ -456,6 +462,7 @@ public class GameManager : MonoBehaviour
         if (_lightsAreFlickering)
         {
             _lightsFlickeringStartTime = Time.time;
+            _flickeringSpeed = GameplaySettings.Instance.LightsFlickeringSpeed.GetRandom();
         }
         else
         {

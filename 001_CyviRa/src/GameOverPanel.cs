@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using CyviRa.Systems;
+using CyviRa.Tools.SceneManagement;
 using TMPro;
 
 public class GameOverPanel : MonoBehaviour
@@ -18,8 +18,8 @@ public class GameOverPanel : MonoBehaviour
 
     void Start()
     {
-        GameManager.onGameOver += OnGameOver;
-        GameManager.onExpGained += OnExpGained;
+        GameManager.Instance.OnGameOver += OnGameOver;
+        GameManager.Instance.OnExpGained += OnExpGained;
     }
 
     /// <summary>
@@ -42,17 +42,20 @@ public class GameOverPanel : MonoBehaviour
 
     private void OnGameOver(bool win)
     {
+        _winPanel.SetActive(win);
+        _losePanel.SetActive(!win);
+
         StartCoroutine(gameOverRoutine());
     }
 
     public void PlayLevelUpSound()
     {
-        AudioManager.PlayNamed(AudioManager.namedAudio.levelUp);
+        SFXManager.Instance.PlaySfx(AudioSettings.Instance.LevelUpSound);
     }
 
     IEnumerator gameOverRoutine()
     {
-        _levelNumber.text = GameManager.Instance.level.levelNr + " " + LanguageUtility.GetText("Completed");
+        _levelNumber.text = GameplaySettings.SelectedLevel + " Completed";
 
         // Scaled wait: with time scale zero this never finishes, though nothing follows it yet.
         yield return new WaitForSeconds(_adsDelay);
@@ -60,23 +63,23 @@ public class GameOverPanel : MonoBehaviour
 
     public void Continue()
     {
-        int nextLevelNr = GameManager.Instance.LevelNr + 1;
+        int nextLevelNr = GameplaySettings.SelectedLevel + 1;
 
         // Falls back to level 1 when the next level is not playable, e.g. after finishing the last
         // one.
-        if (SaveManager.Instance.localSave.GetLevel(nextLevelNr).IsPlayable() == false)
+        if (nextLevelNr >= SceneHandler.Count())
             nextLevelNr = 1;
 
-        SceneLoader.Instance.LoadLevel(nextLevelNr);
+        SceneHandler.LoadLevel(nextLevelNr);
     }
 
     public void Restart()
     {
-        SceneLoader.Instance.ReloadLevel();
+        SceneHandler.ReloadLevel();
     }
 
     public void Quit()
     {
-        SceneLoader.Instance.QuitLevel();
+        SceneHandler.QuitLevel();
     }
 }

@@ -22,7 +22,8 @@ public class GameplaySettings : EasySettingsProvider<GameplaySettings>
 
 	public int GetChaserHealth(int level)
 	{
-		return 0;
+		// Level 1 has the base health; each following level adds the extra.
+		return _chaserBaseHealth + Mathf.RoundToInt(_chaserExtraHealthPerLevel * (level - 1));
 	}
 
 	public void SavePlayerExp(int exp)

@@ -36,6 +36,19 @@ public class GraphicSettings : EasySettingsProvider<GraphicSettings>
 	{
 	}
 
+	public static bool CheckVisuals()
+	{
+		return Instance._visualEffects;
+	}
+
+	/// <summary>
+	/// Null when no material system is set for the type (None has none).
+	/// </summary>
+	public static GraphicSettings.MaterialSystem FindMaterial(GraphicSettings.materialPairType type)
+	{
+		return Array.Find(Instance._materialSystems, system => system.Type == type);
+	}
+
 	[SerializeField]
 	private float _wallBreakShakeIntensity;
 
@@ -48,6 +61,14 @@ public class GraphicSettings : EasySettingsProvider<GraphicSettings>
 	[SerializeField]
 	[Tooltip("materialPairType:\nNone = 0,\nWall = 1,\nFloor = 2")]
 	private GraphicSettings.MaterialPair[] _materialPairs;
+
+	[SerializeField]
+	[Tooltip("Level material swaps: for each type, the current material and the noise material that replaces it")]
+	private GraphicSettings.MaterialSystem[] _materialSystems;
+
+	[SerializeField]
+	[Tooltip("Visual effects such as flickering lights")]
+	private bool _visualEffects = true;
 
 	/// <summary>
 	/// Unity stores enum fields as their integer value, so reordering these members changes the
@@ -84,5 +105,64 @@ public class GraphicSettings : EasySettingsProvider<GraphicSettings>
 
 		[SerializeField]
 		private Material _floor;
+	}
+
+	[Serializable]
+	public class MaterialSystem
+	{
+		public GraphicSettings.materialPairType Type
+		{
+			get
+			{
+				return _type;
+			}
+		}
+
+		public Material[] MaterialPairs
+		{
+			get
+			{
+				return _materialPairs;
+			}
+		}
+
+		public int CurrentIndex
+		{
+			get
+			{
+				return _currentIndex;
+			}
+		}
+
+		public Material[] NoiseMaterialPairs
+		{
+			get
+			{
+				return _noiseMaterialPairs;
+			}
+		}
+
+		public int NoiseCurrentIndex
+		{
+			get
+			{
+				return _noiseCurrentIndex;
+			}
+		}
+
+		[SerializeField]
+		private GraphicSettings.materialPairType _type;
+
+		[SerializeField]
+		private Material[] _materialPairs;
+
+		[SerializeField]
+		private int _currentIndex;
+
+		[SerializeField]
+		private Material[] _noiseMaterialPairs;
+
+		[SerializeField]
+		private int _noiseCurrentIndex;
 	}
 }

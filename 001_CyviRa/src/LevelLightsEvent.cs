@@ -17,7 +17,13 @@ public class LevelLightsEvent : MonoBehaviour
             return;
         }
 
-        InvokeRepeating(nameof(OnFlicker), 0.1f, 0.1f);
+        GameManager.Instance.OnLightsFlicker += OnFlicker;
+    }
+
+    private void OnDestroy()
+    {
+        if (GameManager.Instance != null)
+            GameManager.Instance.OnLightsFlicker -= OnFlicker;
     }
 
     /// <summary>

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.Events;
@@ -24,6 +25,22 @@ public partial class LifetimeEvent : MonoBehaviour
   [MethodImpl(MethodImplOptions.NoInlining)]
   public void Trigger()
   {
+    StopAllCoroutines();
+    StartCoroutine(Lifetime());
+  }
+
+  private IEnumerator Lifetime()
+  {
+    float time = 0;
+    while (true)
+    {
+      _onTimePass.Invoke(_useCurve ? _curve.Evaluate(time) : time);
+      if (time >= _maxTime)
+        break;
+      yield return null;
+      time = Mathf.Min(time + Time.deltaTime * _speed, _maxTime);
+    }
+    _onFinish.Invoke();
   }
 
   [System.Serializable]

@@ -11,7 +11,12 @@ public class LoopPath : MonoBehaviour {
 	/// OnEnable runs again on each re-activation, so per-enable state restarts each time.
 	/// </summary>
 	void OnEnable() {
+		_startTime = Time.time;
 	}
 	void Update() {
+		// _speed is in units per second; the target jumps back to _start each time it reaches _end.
+		float distance = (Time.time - _startTime) * _speed;
+		_target.position = Vector3.MoveTowards(_start.position, _end.position,
+			Mathf.Repeat(distance, Vector3.Distance(_start.position, _end.position)));
 	}
 }

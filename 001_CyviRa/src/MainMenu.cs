@@ -17,7 +17,7 @@ public class MainMenu : MonoBehaviour
     {
         // When nothing is saved this yields 0, which Play turns into "Level 0" until the user
         // steps the level.
-        _selectedLevel = Save.Load<int>("Current Level", default);
+        _selectedLevel = SaveSystem.Load<int>("Current Level", default);
 
         _selectedLevelText.text = $"{_selectedLevel}";
     }
@@ -43,13 +43,15 @@ public class MainMenu : MonoBehaviour
         _selectedLevelText.text = $"{_selectedLevel}";
 
         // Saves on every change, so Refresh later restores the last choice.
-        Save.Save("Current Level", _selectedLevel);
+        SaveSystem.Save("Current Level", _selectedLevel);
     }
 
     public void Play()
     {
         // The scene name is "Level " plus the number, for example "Level 3".
         var level = $"Level {_selectedLevel}";
+
+        GameplaySettings.SelectedLevel = _selectedLevel;
 
         SceneHandler.LoadTransitionScene(level);
     }

@@ -20,6 +20,7 @@ public class MusicManager : MonoBehaviour
 
     private void Start()
     {
+        _audio.clip = AudioSettings.Instance.ChaseTrack;
     }
 
     public void PlayTrack(bool chase)
@@ -35,5 +36,14 @@ public class MusicManager : MonoBehaviour
             // Any non-chase request stops the track outright.
             _audio.Stop();
         }
+    }
+
+    /// <summary>
+    /// The look setting's luminosity sets how loud the music source plays, under the mixer's music
+    /// volume.
+    /// </summary>
+    public void SetLuminosity(float luminosity)
+    {
+        _audio.volume = luminosity;
     }
 }

@@ -14,5 +14,6 @@ public class OnTriggerEvent : MonoBehaviour
   [MethodImpl(MethodImplOptions.NoInlining)]
   private void OnTriggerEnter(Collider other)
   {
+    _onTriggerEnter.Invoke();
   }
 }

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.Events;
 using CyviRa.Input;
+using CyviRa.Tools.SceneManagement;
 using TMPro;
 
 public class PauseMenu : MonoBehaviour
@@ -19,7 +20,7 @@ public class PauseMenu : MonoBehaviour
     /// </summary>
     private void OnPause(bool pause)
     {
-        if (pause == false)
+        if (pause == false || GameManager.Instance.GameOver)
             return;
 
         // The container's current visibility decides the direction, so the same input both opens
@@ -45,11 +46,11 @@ public class PauseMenu : MonoBehaviour
 
     public void Restart()
     {
-        SceneLoader.Instance.ReloadLevel();
+        SceneHandler.ReloadLevel();
     }
 
     public void Quit()
     {
-        SceneLoader.Instance.QuitLevel();
+        SceneHandler.QuitLevel();
     }
 }

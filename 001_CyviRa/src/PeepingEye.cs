@@ -69,9 +69,8 @@ public class PeepingEye : MonoBehaviour, IUpdateable
         {
             case true:
                 _eye.localScale = Vector3.Lerp(_eye.localScale, Vector3.one, _lidSpeed * Time.deltaTime);
-                // A float is always either above .95 or below 1.05, so this test always passes and
-                // the wait timer starts counting on the first frame.
-                if(_eye.localScale.y is > .95f or < 1.05f)
+                // The wait timer starts counting once the eye is within 5% of full scale.
+                if(_eye.localScale.y is > .95f and < 1.05f)
                 {
                     // Close patterns set the timer to only the random delay, so the closed hold
                     // lasts that long.
@@ -87,9 +86,9 @@ public class PeepingEye : MonoBehaviour, IUpdateable
                 _waitTimer -= Time.deltaTime;
                 if(_waitTimer > 0) { return; }
 
-                // Same always-true pattern test, so a new pattern is picked as soon as the timer
-                // runs out.
-                if(_eye.localScale.y is > .95f or < 1.05f)
+                // A new pattern is picked once the timer has run out and the eye is within 5% of
+                // full scale.
+                if(_eye.localScale.y is > .95f and < 1.05f)
                     RestartLid();
                 break;
         }
@@ -108,9 +107,8 @@ public class PeepingEye : MonoBehaviour, IUpdateable
         var lerpPosition = Vector3.Lerp(_eye.localPosition, _eyeTargets[_chosenEyeTarget], _eyeSpeed * Time.deltaTime);
 
         _eye.localPosition = lerpPosition;
-        // This test always passes, so the target advances and a fresh delay starts after a single
-        // lerp step.
-        if(_eye.localPosition.x is > -0.5f or < 0.5f)
+        // The target advances, and a fresh delay starts, once the eye has reached it.
+        if((_eye.localPosition - _eyeTargets[_chosenEyeTarget]).magnitude < .05f)
         {
             // Wraps to the first target after the last one, cycling through targets in order.
             if(_chosenEyeTarget >= _eyeTargets.Length - 1)
@@ -147,5 +145,20 @@ public class PeepingEye : MonoBehaviour, IUpdateable
         }
 
         _waitTimer += _delay.GetRandom();
+    }
+
+    /// <summary>
+    /// One lid step: whether the lid closes or opens, and the time it is offset by.
+    /// </summary>
+    [System.Serializable]
+    public class TimedPattern
+    {
+        public enum LidAction { Open, Close }
+
+        [SerializeField] private float _timer = default;
+        [SerializeField] private LidAction _action = default;
+
+        public float Timer => _timer;
+        public LidAction Action => _action;
     }
 }

@@ -145,6 +145,7 @@ public class PhysicsSimulatorManager : MonoBehaviour {
 
     void LateUpdate () {
         foreach (var simulableObject in _simulableObjects) {
+            simulableObject._simulating = _simulating;
             if (simulableObject._simulatingSet != simulableObject._simulating) {
                 simulableObject.SimulationMode (simulableObject._simulating);
             }

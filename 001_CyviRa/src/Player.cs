@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using CyviRa.Utilities;
 using UnityEngine.SceneManagement;
@@ -199,12 +200,18 @@ public class Player : MonoSingleton<Player>
         _ammo = ammo;
         if (_weaponType == weaponType.Gun)
         {
+            if (!_pistolRig.gameObject.activeSelf)
+            {
+                _pistolRig.Activate();
+            }
             _pistolRig.Reload();
         }
+        OnPickWeapon?.Invoke(_weaponType, _ammo);
     }
     public void ConsumeAmmo(int amount)
     {
         _ammo -= amount;
+        OnConsumeAmmo?.Invoke(amount);
     }
 
     /// <summary>
@@ -217,7 +224,7 @@ public class Player : MonoSingleton<Player>
 
         //Get the start room and the target room. The start room is the one at the end of the last tunnel, and
         //the target room is the one at the end of the missing tunnel
-        List<Room> rooms = ProcGen.theGen.activeLayout.Rooms;
+        List<Room> rooms = DungeonGenerator.Instance.dungeon.OfType<Room>().ToList();
         // Only rooms whose first exit is not a corner are candidates, and the first room within
         // 9.9 units of either entrance segment wins.
         for (int i = 0; i < rooms.Count; i++)
@@ -286,7 +293,7 @@ public class Player : MonoSingleton<Player>
 
         Vector2 mtPlanar = new Vector2(startPos.x, startPos.z);
         Vector2 ampPlanar = new Vector2(endPos.x, endPos.z);
-        float distance = Geometry.DistanceBetweenPoints(mtPlanar, ampPlanar);
+        float distance = Vector2.Distance(mtPlanar, ampPlanar);
         // Planar distance ignores height and is clamped to the configured range before scaling the
         // flight time.
         distance = Mathf.Clamp(distance, flyDistanceMinMax.x, flyDistanceMinMax.y);
@@ -333,9 +340,23 @@ public class Player : MonoSingleton<Player>
         Camera.main.transform.DOLocalMoveX(0, 0.4f).SetEase(Ease.InOutQuad);
     }
 
+    /// <summary>
+    /// Shows only the current weapon's rig, none without a weapon, activating it once when it
+    /// appears, and fires it while the fire key is held.
+    /// </summary>
     private void RigsRoutine()
     {
+        if (_weaponType != weaponType.None && !CurrentWeapon.gameObject.activeSelf)
+        {
+            CurrentWeapon.Activate();
+        }
+        _meleeRig.gameObject.SetActive(_weaponType == weaponType.Melee);
+        _pistolRig.gameObject.SetActive(_weaponType == weaponType.Gun);
 
+        if (_weaponType != weaponType.None && Input.GetKey(_fireInput))
+        {
+            CurrentWeapon.TryFire();
+        }
     }
     private void Update()
     {
@@ -345,7 +366,7 @@ public class Player : MonoSingleton<Player>
                 RigsRoutine();
                 // Resetting here means the next flight shatters from the first wall again.
                 nextShattered = 0;
-                fpController.enabled = true;
+                fpController.enabled = !GameManager.Instance.GameOver;
                 break;
 
             case States.flying:
@@ -371,8 +392,9 @@ public class Player : MonoSingleton<Player>
                     break;
                 }
                 // Reads index nextShattered + 1, so thresholds start from the second band, and the
-                // array needs at least one more entry than walls shattered in a flight.
-                if (_stateTimer >= shatterThresholds[nextShattered + 1] * flyTime)
+                // array needs at least one more entry than walls shattered in a flight; once every
+                // wall has shattered, no threshold is read.
+                if (nextShattered < fakeWalls.Count && _stateTimer >= shatterThresholds[nextShattered + 1] * flyTime)
                 {
                     if (targetRoom)
                     {
@@ -419,8 +441,6 @@ public class Player : MonoSingleton<Player>
 
 
 
-                    // Only the three walls exist, so nextShattered must stay below
-                    // fakeWalls.Count.
                     fakeWalls[nextShattered].Destroy();
                     if (nextShattered >= fakeWalls.Count - 1)
                     {

@@ -1,5 +1,5 @@
 using UnityEngine;
-using CyviRa.Systems;
+using CyviRa.SaveSystem;
 using TMPro;
 
 public class PlayerProgressUI : MonoBehaviour
@@ -16,7 +16,7 @@ public class PlayerProgressUI : MonoBehaviour
     /// </summary>
     public void Refresh()
     {
-        int level = SaveManager.Instance.localSave.GetPlayerProgress().GetLevel();
+        int level = SaveSystem.saveFile.playerLevelUp.newLevel;
 
         foreach (var item in _playerExpLevel)
         {

@@ -39,3 +39,8 @@ public class PropHandler : RoomContents
 
     protected virtual void OnDespawn() { }
 }
+
+/// <summary>
+/// Something a room holds (props); a Room also names its contents with the nested Room.RoomContents.
+/// </summary>
+public class RoomContents : MonoBehaviour { }

@@ -11,6 +11,7 @@ public class PropsManager : MonoBehaviour
     private void Awake()
     {
         _spawnedProps = new Dictionary<Room, PropHandler>();
+        DungeonGenerator.Instance.OnRoomVisualized += OnRoomVisualized;
     }
 
     /// <summary>

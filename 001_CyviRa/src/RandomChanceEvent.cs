@@ -17,5 +17,7 @@ public class RandomChanceEvent : MonoBehaviour
   [MethodImpl(MethodImplOptions.NoInlining)]
   public void Trigger()
   {
+    if (Random.Range(0f, 100f) < _chances)
+      _event.Invoke();
   }
 }

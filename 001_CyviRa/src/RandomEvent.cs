@@ -14,5 +14,6 @@ public class RandomEvent : MonoBehaviour
   [MethodImpl(MethodImplOptions.NoInlining)]
   public void Trigger()
   {
+    _events[Random.Range(0, _events.Length)].Invoke();
   }
 }

@@ -16,6 +16,7 @@ public partial class RandomRangeEvent : MonoBehaviour
   [MethodImpl(MethodImplOptions.NoInlining)]
   public void Trigger()
   {
+    _onTrigger.Invoke(_range.GetRandom());
   }
 
   [System.Serializable]

@@ -24,6 +24,28 @@ public class Room: MonoBehaviour
         public Door wallDoor;
     }
 
+    [Serializable]
+    public class Teleport
+    {
+        public bool Stalker;
+        public Transform Point;
+    }
+
+    public class Exit
+    {
+        public Room neighbour;
+        public bool isCorner;
+    }
+
+    public class Entrance
+    {
+        public Vector3 last;
+        public Vector3 lastEntrance;
+        public Vector3 active;
+    }
+
+    public enum RoomContents { None, Item }
+
     public delegate void d_room(Room room, bool visualized);
 
     public List<GameObject> floors;
@@ -42,6 +64,11 @@ public class Room: MonoBehaviour
     
     [HideInInspector]
     public bool itemCollected;
+    [HideInInspector]
+    public bool isFinished;
+    [HideInInspector]
+    public bool hasPuzzle;
+    public Teleport[] Teleports;
     protected List<GameObject> wallGraffities;
     protected GameObject puzzleIndicator;
 
@@ -60,17 +87,68 @@ public class Room: MonoBehaviour
     public d_room OnRoomVisualized;
 
     public bool Visualized => visualized;
+    public Vector3 Position => transform.position;
+    public Vector2 RoomSize => size;
+    public GameObject floor => gameObject;
+
+    // Spawn points: a random spot on the floor or the ceiling, against a wall, or a step in front
+    // of one.
+    public Vector3 Floor => transform.position + new Vector3(UnityEngine.Random.Range(-1f, 1f) * (size.x / 2 - wallThickness), 0,
+        UnityEngine.Random.Range(-1f, 1f) * (size.y / 2 - wallThickness));
+    public Vector3 Ceiling => Floor + new Vector3(0, wallHeight, 0);
+    public Vector3 Wall => WallPoint(wallThickness / 2);
+    public Vector3 WallPosition => WallPoint(wallThickness / 2 + tileSize);
+
+    /// <summary>
+    /// One exit per wall (0 N, 1 S, 2 E, 3 W): the room behind that wall's door, and whether the
+    /// wall is on the dungeon's outer edge.
+    /// </summary>
+    public List<Exit> Exits
+    {
+        get
+        {
+            Vector2Int last = DungeonGenerator.Instance.dungeonSize - Vector2Int.one;
+            bool[] edges = { coords.y == last.y, coords.y == 0, coords.x == last.x, coords.x == 0 };
+            List<Exit> exits = new List<Exit>();
+            for (int i = 0; i < 4; i++)
+                exits.Add(new Exit
+                {
+                    neighbour = doors[i] == null ? null : doors[i].room1 == this ? doors[i].room2 : doors[i].room1,
+                    isCorner = edges[i]
+                });
+            return exits;
+        }
+    }
+
+    public Entrance[] Entrances
+    {
+        get
+        {
+            Entrance[] entrances = new Entrance[4];
+            for (int i = 0; i < 4; i++)
+            {
+                Vector3 exit = FindExitPosition(i);
+                entrances[i] = new Entrance
+                {
+                    last = exit,
+                    lastEntrance = exit + (exit - transform.position).normalized * tileSize,
+                    active = transform.position
+                };
+            }
+            return entrances;
+        }
+    }
 
     public void Initialize(Material wallMat, Material floorMat, Material ceilingMat,
         GameObject additionalPrefab)
 	{
 		// gotGenParameters is never set true in this class, so these statics are re-read from
-		// LevelGenerator on every call that has this block.
+		// DungeonGenerator on every call that has this block.
 		if(!gotGenParameters)
 		{
-			wallThickness = LevelGenerator.WallThickness;
-			wallHeight = LevelGenerator.WallHeight;
-			tileSize = LevelGenerator.TileSize;
+			wallThickness = DungeonGenerator.Instance.wallThickness;
+			wallHeight = DungeonGenerator.Instance.wallHeight;
+			tileSize = DungeonGenerator.Instance.tileSize;
 		}
         visualized = false;
 
@@ -89,16 +167,20 @@ public class Room: MonoBehaviour
         boxCollider.enabled = true;
         // One quad: two triangles, four vertices sharing one normal.
         noDoorWallTriangles = new int[6];
-        noDoorWallNormals = new Vector3[4];
+        noDoorWallNormals = new Vector3[8];
         //Z+ normals
         noDoorWallNormals[0] = new Vector3(0,0,-1);
         noDoorWallNormals[1] = new Vector3(0,0,-1);
         noDoorWallNormals[2] = new Vector3(0,0,-1);
         noDoorWallNormals[3] = new Vector3(0,0,-1);
+        //Z- normals
+        noDoorWallNormals[4] = new Vector3(0,0,1);
+        noDoorWallNormals[5] = new Vector3(0,0,1);
+        noDoorWallNormals[6] = new Vector3(0,0,1);
+        noDoorWallNormals[7] = new Vector3(0,0,1);
 
-        // Eight normals: the first four face -Z and the last four face +Z. Mesh.normals takes one
-        // entry per vertex, so these arrays must match the vertex count of the generated wall
-        // mesh.
+        // The first four face -Z and the last four face +Z; GenerateDoorWall gives each of its
+        // vertices the normal of the side it lies on.
         doorWallNormals = new Vector3[8];
         //Z+ normals
         doorWallNormals[0] = new Vector3(0,0,-1);
@@ -124,10 +206,11 @@ public class Room: MonoBehaviour
                 doorPosition = doorPositions[i];
             
             walls[i] = new WallInfo();
-            GameObject wall = new GameObject("Wall Z+");
+            GameObject wall = new GameObject(i == 0 ? "Wall Z+" : "Wall Z-");
             wall.transform.parent = transform;
             walls[i].gameObject = wall;
-            wall.transform.localPosition = new Vector3(0,wallHeight/2, size.y/2);
+            wall.transform.localPosition = new Vector3(0,wallHeight/2, i == 0 ? size.y/2 : -size.y/2);
+            wall.transform.localRotation = Quaternion.Euler(0, i * 180, 0);
             wall.AddComponent<MeshFilter>();
             wall.AddComponent<MeshRenderer>();
             walls[i].filter = wall.GetComponent<MeshFilter>();
@@ -165,15 +248,13 @@ public class Room: MonoBehaviour
                 doorPosition = doorPositions[i];
             
             walls[i] = new WallInfo();
-            GameObject wall = new GameObject("Wall X+");
+            GameObject wall = new GameObject(i == 2 ? "Wall X+" : "Wall X-");
             wall.transform.parent = transform;
             walls[i].gameObject = wall;
-            wall.transform.localPosition = new Vector3(size.x/2,wallHeight/2, 0);
+            wall.transform.localPosition = new Vector3(i == 2 ? size.x/2 : -size.x/2,wallHeight/2, 0);
             wall.transform.localRotation = Quaternion.identity;
-            // Rotates the wall to face a point on the -X side offset by the room's own
-            // localPosition, so the result depends on where the room sits in its parent.
-            wall.transform.localRotation =
-                Quaternion.LookRotation(new Vector3(-size.y / 2, 0, 0) - transform.localPosition);
+            // Turns the wall to face the room's centre.
+            wall.transform.localRotation = Quaternion.LookRotation(-wall.transform.localPosition);
             wall.AddComponent<MeshFilter>();
             walls[i].renderer = wall.AddComponent<MeshRenderer>();
             walls[i].filter = wall.GetComponent<MeshFilter>();
@@ -264,6 +345,34 @@ public class Room: MonoBehaviour
 		return transform.position.x - (size.y/2) + wallThickness/2 + wallOffset < position.x && position.x < transform.position.x + (size.y/2) - wallThickness/2 - wallOffset &&
 			   transform.position.z - (size.x/2) + wallThickness/2 + wallOffset < position.z && position.z < transform.position.z + (size.x/2) - wallThickness/2 - wallOffset;
 	}
+
+    public void SetFinished(bool finished)
+    {
+        isFinished = finished;
+    }
+
+    public void InstantiateItem(CollectableItem item)
+    {
+        Instantiate(item, Floor, Quaternion.identity, transform);
+    }
+
+    /// <summary>
+    /// The indicator prefab goes inside the room's puzzle indicator, shown while the room is
+    /// visualized; Initialize must have run.
+    /// </summary>
+    public void SetupPuzzle(GameObject indicatorPrefab)
+    {
+        hasPuzzle = true;
+        Instantiate(indicatorPrefab, puzzleIndicator.transform);
+    }
+
+    private Vector3 WallPoint(float distance)
+    {
+        Vector3 outward = FindExitPosition(UnityEngine.Random.Range(0, 4)) - transform.position;
+        Vector3 along = Vector3.Cross(Vector3.up, outward).normalized * UnityEngine.Random.Range(-1f, 1f) *
+                        (outward.magnitude - wallThickness);
+        return transform.position + outward - outward.normalized * distance + along;
+    }
 
     public void AddSpecialContent(RoomContents contents)
     {
@@ -424,9 +533,9 @@ public class Room: MonoBehaviour
     {
         if(!gotGenParameters)
         {
-            wallThickness = LevelGenerator.WallThickness;
-            wallHeight = LevelGenerator.WallHeight;
-            tileSize = LevelGenerator.TileSize;
+            wallThickness = DungeonGenerator.Instance.wallThickness;
+            wallHeight = DungeonGenerator.Instance.wallHeight;
+            tileSize = DungeonGenerator.Instance.tileSize;
         }
         
         doorPositions = new float[doors.Length];
@@ -434,21 +543,19 @@ public class Room: MonoBehaviour
             if (doors[i] != null)
             {
                 doors[i].transform.parent = transform;
-                doors[i].transform.localPosition = new Vector3(0, 0, +size.y / 2);
+                doors[i].transform.localPosition = new Vector3(0, 0, i == 0 ? size.y / 2 : -size.y / 2);
                 
                 doorPositions[i] = 1;
             }
 
-        // Doors 2 and 3 sit at +size.x/2 and are then turned by the same look rotation as the E/W
-        // walls.
+        // Doors 2 and 3 sit at +size.x/2 and -size.x/2 and are then turned like the E/W walls.
         for (int i = 2; i < 4; i++)
             if (doors[i] != null)
             {
                 doors[i].transform.parent = transform;
-                doors[i].transform.localPosition = new Vector3(0, 0, +size.x / 2);
+                doors[i].transform.localPosition = new Vector3(i == 2 ? size.x / 2 : -size.x / 2, 0, 0);
                 doors[i].transform.localRotation = Quaternion.identity;
-                doors[i].transform.localRotation = Quaternion.LookRotation(
-                    new Vector3(-size.y / 2, 0, 0) - doors[i].transform.localPosition);
+                doors[i].transform.localRotation = Quaternion.LookRotation(-doors[i].transform.localPosition);
                 
                 doorPositions[i] = 1;
             }
@@ -462,9 +569,9 @@ public class Room: MonoBehaviour
     {
         if(!gotGenParameters)
         {
-            wallThickness = LevelGenerator.WallThickness;
-            wallHeight = LevelGenerator.WallHeight;
-            tileSize = LevelGenerator.TileSize;
+            wallThickness = DungeonGenerator.Instance.wallThickness;
+            wallHeight = DungeonGenerator.Instance.wallHeight;
+            tileSize = DungeonGenerator.Instance.tileSize;
         }
         switch (connectedWall)
         {
@@ -492,9 +599,9 @@ public class Room: MonoBehaviour
     {
         if (!gotGenParameters)
         {
-            wallThickness = LevelGenerator.WallThickness;
-            wallHeight = LevelGenerator.WallHeight;
-            tileSize = LevelGenerator.TileSize;
+            wallThickness = DungeonGenerator.Instance.wallThickness;
+            wallHeight = DungeonGenerator.Instance.wallHeight;
+            tileSize = DungeonGenerator.Instance.tileSize;
         }
 
         switch (exitIndex)
@@ -514,6 +621,12 @@ public class Room: MonoBehaviour
         }
     }
 
+    private void OnTriggerEnter(Collider other)
+    {
+        if (other.tag == "Player")
+            DungeonGenerator.Instance.PlayerEntersRoom(this);
+    }
+
     /// <summary>
     /// Marks the room visible and raises OnRoomVisualized. With impairedVisibility, walls get a
     /// transparent fade shader and enemy and collectible models take the value of visualized from
@@ -523,9 +636,9 @@ public class Room: MonoBehaviour
     {
         if(!gotGenParameters)
         {
-            wallThickness = LevelGenerator.WallThickness;
-            wallHeight = LevelGenerator.WallHeight;
-            tileSize = LevelGenerator.TileSize;
+            wallThickness = DungeonGenerator.Instance.wallThickness;
+            wallHeight = DungeonGenerator.Instance.wallHeight;
+            tileSize = DungeonGenerator.Instance.tileSize;
         }
         if (impairedVisibility)
         {
@@ -539,7 +652,7 @@ public class Room: MonoBehaviour
                 generatedEnemy.Initialize3DModel();
                 generatedEnemy.model.SetActive(visualized);
             }
-            foreach (var generatedCollectible in GetComponentsInChildren<Collectible>())
+            foreach (var generatedCollectible in GetComponentsInChildren<CollectableItem>())
                 generatedCollectible.model.SetActive(visualized);
         }
 
@@ -562,9 +675,9 @@ public class Room: MonoBehaviour
     {
         if (!gotGenParameters)
         {
-            wallThickness = LevelGenerator.WallThickness;
-            wallHeight = LevelGenerator.WallHeight;
-            tileSize = LevelGenerator.TileSize;
+            wallThickness = DungeonGenerator.Instance.wallThickness;
+            wallHeight = DungeonGenerator.Instance.wallHeight;
+            tileSize = DungeonGenerator.Instance.tileSize;
         }
 
         visualized = false;
@@ -588,9 +701,9 @@ public class Room: MonoBehaviour
     {
         if (!gotGenParameters)
         {
-            wallThickness = LevelGenerator.WallThickness;
-            wallHeight = LevelGenerator.WallHeight;
-            tileSize = LevelGenerator.TileSize;
+            wallThickness = DungeonGenerator.Instance.wallThickness;
+            wallHeight = DungeonGenerator.Instance.wallHeight;
+            tileSize = DungeonGenerator.Instance.tileSize;
         }
         switch (wallIndex)
         {
@@ -957,12 +1070,14 @@ public class Room: MonoBehaviour
             
         };
 
-        // Uses doorWallNormals, which has 8 entries for 64 vertices, so the counts differ.
+        Vector3[] normals = new Vector3[vertices.Length];
+        for (int i = 0; i < vertices.Length; i++)
+            normals[i] = vertices[i].z < 0 ? doorWallNormals[0] : doorWallNormals[4];
         Mesh mesh = new Mesh();
         mesh.vertices = vertices;
         mesh.triangles = triangles;
         mesh.uv = uv;
-        mesh.normals = doorWallNormals;
+        mesh.normals = normals;
         wall.filter.sharedMesh = mesh;
     }
 
@@ -1024,8 +1139,6 @@ public class Room: MonoBehaviour
         mesh.vertices = vertices;
         mesh.triangles = triangles;
         mesh.uv = uv;
-        // Eight vertices and eight entries in noDoorWallNormals (four entries), so the counts
-        // differ.
         mesh.normals = noDoorWallNormals;
         wall.filter.sharedMesh = mesh;
     }
@@ -1056,9 +1169,9 @@ public class Room: MonoBehaviour
     {
         if (!gotGenParameters)
         {
-            wallThickness = LevelGenerator.WallThickness;
-            wallHeight = LevelGenerator.WallHeight;
-            tileSize = LevelGenerator.TileSize;
+            wallThickness = DungeonGenerator.Instance.wallThickness;
+            wallHeight = DungeonGenerator.Instance.wallHeight;
+            tileSize = DungeonGenerator.Instance.tileSize;
         }
 
         foreach (var door in doors)

@@ -9,6 +9,12 @@ public class ScreenShake : MonoBehaviour
     public float shakeDecay;
     public float shakeIntensity;
 
+    private void Awake()
+    {
+        originPosition = _container.localPosition;
+        originRotation = _container.localRotation;
+    }
+
     private void Update()
     {
         if (shakeIntensity > 0)
@@ -23,6 +29,11 @@ public class ScreenShake : MonoBehaviour
                 _container.rotation.w + Random.Range(-shakeIntensity, shakeIntensity) * .05f);
             // Decay is per frame, not scaled by time, so the shake length depends on frame rate.
             shakeIntensity -= shakeDecay;
+            if (shakeIntensity <= 0)
+            {
+                _container.localPosition = originPosition;
+                _container.localRotation = originRotation;
+            }
         }
     }
 
@@ -33,8 +44,8 @@ public class ScreenShake : MonoBehaviour
         shakeIntensity += intensity;
         if (shakeIntensity <= 0)
         {
-            _container.localPosition = Vector3.zero;
-            _container.localRotation = Quaternion.identity;
+            _container.localPosition = originPosition;
+            _container.localRotation = originRotation;
         }
         shakeDecay = decay;
     }

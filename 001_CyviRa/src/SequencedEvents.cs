@@ -17,5 +17,12 @@ public class SequencedEvents : MonoBehaviour
   [MethodImpl(MethodImplOptions.NoInlining)]
   public void Trigger()
   {
+    if (_currentEvent >= _events.Length)
+    {
+      if (!_repeat)
+        return;
+      _currentEvent = 0;
+    }
+    _events[_currentEvent++].Invoke();
   }
 }

@@ -47,19 +47,19 @@ public class SettingsMenu : MonoBehaviour
 			_music.value = Settings.GetFloat(_musicKey, 0.75f);
 			_look.value = Settings.GetFloat(_lookKey, 0.50f);
 
-			_player = GameManager.Instance.player.GetComponent<FirstPersonAIO>();
+			_player = GameManager.Instance.Player.GetComponent<FirstPersonAIO>();
 			// Captured once so later look changes are offsets from this value rather than
 			// compounding.
 			_baseSensitivity = _player.sensitivity;
 
 			AudioListener.volume = _sfx.value;
-			AudioManager.Instance.SetMusicVolume(_music.value);
+			AudioSettings.Instance.SetMusic(_music.value);
 			LookSensitivity = _look.value;
 
 			// Luminosity is driven by the look value, not a separate setting.
 			MusicManager.Instance.SetLuminosity(_look.value);
 		};
-
+		Settings.Initialize(_settingsInit);
 	}
 
 	public void SetSfx(float value)
@@ -71,7 +71,7 @@ public class SettingsMenu : MonoBehaviour
 	public void SetMusic(float value)
 	{
 		Settings.SetFloat(_musicKey, value);
-		AudioManager.Instance.SetMusicVolume(value);
+		AudioSettings.Instance.SetMusic(value);
 	}
 
 	public void SetLook(float value)

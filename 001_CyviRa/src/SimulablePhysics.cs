@@ -8,6 +8,12 @@ public partial class SimulablePhysics : MonoBehaviour, CyviRa.Tools.IUpdateable 
         Vector3 _originalPosition;
         Quaternion _originalRotation;
 
+        public void Set (Rigidbody body) {
+            _body = body;
+            _originalPosition = body.transform.position;
+            _originalRotation = body.transform.rotation;
+        }
+
         public void Reset () {
             _body.velocity = _body.velocity.normalized *
                 0.1f;
@@ -61,12 +67,27 @@ public partial class SimulablePhysics : MonoBehaviour, CyviRa.Tools.IUpdateable 
 
     public void Simulate () {
         gameObject.layer = 17;
+        _simulationRequested = true;
     }
 
     public void ManagedUpdate () {
         _enabledTime -= Time.deltaTime;
     }
 
+    /// <summary>
+    /// Once the second after enabling is over, a requested simulation starts from the recorded
+    /// poses of the bodies and is handed to the manager.
+    /// </summary>
     public void ManagedFixedUpdate () {
+        if (_enabledTime > 0 || !_simulationRequested) {
+            return;
+        }
+
+        _simulationRequested = false;
+        foreach (BodyData body in _bodies) {
+            body.Reset ();
+        }
+        PhysicsSimulatorManager.Instance.AddSimulableObject (this);
+        PhysicsSimulatorManager.Instance.Simulate ();
     }
 }

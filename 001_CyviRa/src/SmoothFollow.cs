@@ -1,5 +1,4 @@
 using UnityEngine;
-using CyviRa.Attributes;
 
 public class SmoothFollow : MonoBehaviour
 {

@@ -1,15 +1,12 @@
 using CyviRa.Utilities;
-using Game;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using CrazyMinnow.SALSA;
 using CrazyMinnow.SALSA.TextSync;
 using TMPro;
-using TMPro.Examples;
 using UnityEngine.Audio;
 using System;
-using Crosstales.RTVoice.Tool;
 using Crosstales.RTVoice;
 using Crosstales.RTVoice.Model;
 using Crosstales.RTVoice.Model.Event;
@@ -21,7 +18,7 @@ using Random = UnityEngine.Random;
 /// Always faces the player and lip-syncs spoken lines. Damage puts it into a scary mode for a
 /// random time, and it jumps to marked doors while unseen.
 /// </summary>
-public class Stalker : MonoBehaviour, IDamageable
+public class Stalker : MonoBehaviour, IDamageable, Enemy
 {
     [SerializeField]
     private int _health = 3;
@@ -197,6 +194,8 @@ public class Stalker : MonoBehaviour, IDamageable
     private Voice _voice;
     private bool voiceChosen;
 
+    public GameObject model { get; private set; }
+
     private void Awake()
     {
         _instance = this;
@@ -215,7 +214,7 @@ public class Stalker : MonoBehaviour, IDamageable
     {
         _currentHealth = _health;
         // The timer does not start on its own. When it fires, it re-enters scary mode only if the
-        // chance roll passes, then draws a fresh random duration.
+        // chance roll passes, then draws a fresh random duration; otherwise the ghost turns normal.
         _scaryDurationTimer = new Timer(duration: _scaryModeDuration.GetRandom(), auto: false, callback: () =>
         {
             if (Random.value <= _scaryEmoteChance)
@@ -223,7 +222,10 @@ public class Stalker : MonoBehaviour, IDamageable
                 SwitchScaryMode(true);
                 _scaryDurationTimer.SetTime(_scaryModeDuration.GetRandom(), true);
             }
+            else
+                SwitchScaryMode(false);
         });
+        _stareDuration.Reset();
     }
 
     private void OnSpeakCurrentWord(Wrapper wrapper, string[] speechTextArray, int wordIndex)
@@ -236,20 +238,22 @@ public class Stalker : MonoBehaviour, IDamageable
     {
         // These handlers must match the removals in OnDisable, or a disabled ghost keeps reacting
         // to events.
-        PlayerController.OnPlayerAttacked += PlayerAttacked;
-        Visualization.OnRoomVisualized += RoomVisualized;
+        GameManager.Instance.OnPlayerAttacked += PlayerAttacked;
+        DungeonGenerator.Instance.OnRoomVisualized += RoomVisualized;
 
         Speaker.Instance.OnSpeakCurrentWord += OnSpeakCurrentWord;
         Speaker.Instance.OnSpeakComplete += SpeakComplete;
+        AddDamageable(this);
     }
 
     private void OnDisable()
     {
-        PlayerController.OnPlayerAttacked -= PlayerAttacked;
-        Visualization.OnRoomVisualized -= RoomVisualized;
+        GameManager.Instance.OnPlayerAttacked -= PlayerAttacked;
+        DungeonGenerator.Instance.OnRoomVisualized -= RoomVisualized;
 
         Speaker.Instance.OnSpeakCurrentWord -= OnSpeakCurrentWord;
         Speaker.Instance.OnSpeakComplete -= SpeakComplete;
+        RemoveDamageable(this);
     }
 
     private void LightsFlicker(bool flickering)
@@ -264,6 +268,7 @@ public class Stalker : MonoBehaviour, IDamageable
     {
         _ = _emoter.SetTarget(_normalEmote, 0, 0.2f);
         _textSync.player.Stop();
+        _talking = false;
     }
 
     private void PlayerAttacked()
@@ -294,7 +299,10 @@ public class Stalker : MonoBehaviour, IDamageable
         // level.
         var point = room.Teleports[Random.Range(0, room.Teleports.Length)].Point;
         if (!_visible)
+        {
             transform.position = new Vector3(point.transform.position.x, transform.position.y, point.transform.position.z);
+            Speak(_teleportDoorLines.GetRandom());
+        }
     }
 
     /// <summary>
@@ -302,26 +310,33 @@ public class Stalker : MonoBehaviour, IDamageable
     /// </summary>
     public void Speak(string text, bool forced = false)
     {
+        // A line being said is not talked over unless forced.
+        if (_talking && !forced)
+            return;
+
         if (!voiceChosen)
         {
             PickVoice();
             voiceChosen = true;
         }
 
-        _ = _emoter.SetTarget(_scaryMode ? _scaryEmote : _normalEmote, 0, 0.2f);
-        _speakText = text;
-        _textSync.player.Translate(_speakText);
-        _textSync.player.Play();
+        bool android = Application.platform == RuntimePlatform.Android;
+        SpeakerSay(text, _scaryMode ? (android ? _speakRateAndroidScary : _speakRateScary) : (android ? _speakRateAndroid : _speakRate),
+            _scaryMode ? _pitchScary : _pitch);
     }
 
     private void SpeakerSay(string text, float rate, float pitch)
     {
+        // The line still being said ends first (its SpeakComplete runs now, not after this one).
+        Speaker.Instance.Silence();
         _ = _emoter.SetTarget(_scaryMode ? _scaryEmote : _normalEmote, 0, 0.2f);
         _speakText = text;
         // Stops any running line first, so the new text replaces it instead of queuing behind it.
         _textSync.player.Stop();
         _textSync.player.Translate(_speakText);
         _textSync.player.Play();
+        _talking = true;
+        Speaker.Instance.Speak(_speakText, _speakSource, _voice, true, rate, pitch);
     }
 
     /// <summary>
@@ -388,6 +403,7 @@ public class Stalker : MonoBehaviour, IDamageable
     /// </summary>
     public void Damage(int damage, Vector3 hitPoint, float force)
     {
+        Speak(_hurtLines.GetRandom(), true);
         if (!_scaryMode)
         {
             SwitchScaryMode(true);
@@ -402,6 +418,8 @@ public class Stalker : MonoBehaviour, IDamageable
     private void SwitchScaryMode(bool scary)
     {
         _scaryMode = scary;
+        // Turning scary brings a scary line once the current line ends.
+        _scaryLinePending = scary;
 
         if (_scaryMode)
             _ = _emoter.SetTarget(_scaryEmote, 0, 0.2f);
@@ -411,10 +429,18 @@ public class Stalker : MonoBehaviour, IDamageable
 
     public void AddDamageable(IDamageable dmg)
     {
+        DamageablesManager.WorldDamageables[gameObject] = dmg;
     }
 
     public void RemoveDamageable(IDamageable dmg)
     {
+        DamageablesManager.WorldDamageables.Remove(gameObject);
+    }
+
+    public void Initialize3DModel()
+    {
+        if (model == null)
+            model = _animator.gameObject;
     }
 
     private void Update()
@@ -422,9 +448,33 @@ public class Stalker : MonoBehaviour, IDamageable
         if (Dead)
             return;
 
+        _scaryDurationTimer.Tick();
+
+        // Coming into the player's sight brings a random line.
+        bool visible = IsInAngle(_disappearAngle);
+        if (visible && !_visible)
+            Speak(_randomLines.GetRandom());
+        _visible = visible;
+
+        // A stare held long enough brings a line about the stare, or about the weapon pointed.
+        if (IsInAngle(_stareAngle) && Vector3.Distance(Player.Instance.transform.position, transform.position) <= _stareDistance)
+        {
+            if (_stareDuration.Tick())
+                Speak((Player.Instance.WeaponType == Player.weaponType.Gun ? _pointGunLines
+                    : Player.Instance.WeaponType == Player.weaponType.Melee ? _pointMeleeLines : _playerStareLines).GetRandom());
+        }
+        else
+            _stareDuration.Reset();
+
+        if (_scaryLinePending && !_talking)
+        {
+            _scaryLinePending = false;
+            Speak(_scaryLines.GetRandom());
+        }
+
         // The eyes follow the player's head only while visible and the player looks at them by
         // more than half. Otherwise they fall back to the ghost's own transform.
-        if (_visible && _eyes.GetLookAtPercent(PlayerMovement.Instance.Head.transform.position) > 0.5f)
+        if (_visible && _eyes.GetLookAtPercent(Player.Instance.cam.transform.position) > 0.5f)
         {
             if (_eyes.LookTarget != _head)
                 _eyes.SetLookAtTarget(_head);
@@ -453,15 +503,15 @@ public class Stalker : MonoBehaviour, IDamageable
     private void MovingScary()
     {
         // Rotate the ghost to face the player
-        transform.LookAt(new Vector3(PlayerMovement.Instance.transform.position.x, transform.position.y,
-            PlayerMovement.Instance.transform.position.z));
+        transform.LookAt(new Vector3(Player.Instance.transform.position.x, transform.position.y,
+            Player.Instance.transform.position.z));
     }
 
     private bool IsOutsideAngle(float threshold)
     {
         // Compares the cosine of the angle between the player's forward and the direction to the
         // ghost. For example, a threshold of 30 needs a dot product above about 0.866.
-        return Vector3.Dot(PlayerMovement.Instance.transform.forward, (transform.position - PlayerMovement.Instance.transform.position).normalized) > Mathf.Cos(threshold * Mathf.Deg2Rad);
+        return Vector3.Dot(Player.Instance.transform.forward, (transform.position - Player.Instance.transform.position).normalized) > Mathf.Cos(threshold * Mathf.Deg2Rad);
     }
 
     private bool IsInAngle(float threshold)
@@ -469,8 +519,8 @@ public class Stalker : MonoBehaviour, IDamageable
         // This is the same cone test, but it also requires nothing between the player's head and a
         // point one unit above the ghost's feet. Aiming one unit up keeps the ground from blocking
         // the line.
-        return Vector3.Dot(PlayerMovement.Instance.transform.forward, (transform.position - PlayerMovement.Instance.transform.position).normalized) > Mathf.Cos(threshold * Mathf.Deg2Rad)
-            && !Physics.Linecast(PlayerMovement.Instance.Head.transform.position, transform.position + Vector3.up);
+        return Vector3.Dot(Player.Instance.transform.forward, (transform.position - Player.Instance.transform.position).normalized) > Mathf.Cos(threshold * Mathf.Deg2Rad)
+            && !Physics.Linecast(Player.Instance.cam.transform.position, transform.position + Vector3.up);
     }
 
     private void OnDrawGizmos()
@@ -483,9 +533,9 @@ public class Stalker : MonoBehaviour, IDamageable
         // The facing line is drawn two units behind the head, and its colour shows the result of
         // the stare angle test.
         Gizmos.color = IsOutsideAngle(_stareAngle) ? Color.green : Color.red;
-        Gizmos.DrawLine(PlayerMovement.Instance.Head.transform.position, transform.position);
-        Gizmos.DrawLine(PlayerMovement.Instance.Head.transform.position,
-            PlayerMovement.Instance.Head.transform.position - PlayerMovement.Instance.Head.transform.forward * 2);
+        Gizmos.DrawLine(Player.Instance.cam.transform.position, transform.position);
+        Gizmos.DrawLine(Player.Instance.cam.transform.position,
+            Player.Instance.cam.transform.position - Player.Instance.cam.transform.forward * 2);
 
         Gizmos.DrawSphere(transform.position + Vector3.up * _obstacleDetectionVerticalOffset, _obstacleDetectionRadius);
     }

@@ -11,14 +11,19 @@ public class SwitchEvent : MonoBehaviour
 	[SerializeField] private bool _state;
 
 	/// <summary>
-	/// Both overloads have empty bodies here, so calling them neither changes state nor fires
-	/// events.
+	/// Switch() toggles the state; both overloads fire _on or _off for the new state.
 	/// </summary>
 	public void Switch()
 	{
+		Switch(!_state);
 	}
 
 	public void Switch(bool state)
 	{
+		_state = state;
+		if (_state)
+			_on.Invoke();
+		else
+			_off.Invoke();
 	}
 }

@@ -19,14 +19,22 @@ public class TimedPattern {
 	}
 	public bool Evaluate(float time, out int value) {
 		value = 0;
-		return true;
+		for (int i = 0; i < _pattern.Length; i++) {
+			if (time < _pattern[i].Length) {
+				value = _pattern[i].Value;
+				return true;
+			}
+			time -= _pattern[i].Length;
+		}
+		return false;
 	}
 	
 	/// <summary>
 	/// This overload differs only by out type, so the caller's variable type picks it.
 	/// </summary>
 	public bool Evaluate(float time, out bool value) {
-		value = false;
-		return true;
+		bool inside = Evaluate(time, out int intValue);
+		value = intValue != 0;
+		return inside;
 	}
 }

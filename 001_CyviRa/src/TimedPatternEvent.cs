@@ -13,6 +13,10 @@ public partial class TimedPatternEvent : MonoBehaviour {
 	private UnityEvent _onFinish;
 
 	public void Evaluate(float time) {
+		if (_pattern.Evaluate(time, out int value))
+			_event.Invoke(value);
+		else
+			_onFinish.Invoke();
 	}
 
 	[System.Serializable]

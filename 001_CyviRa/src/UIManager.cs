@@ -39,24 +39,27 @@ public partial class UIManager : MonoBehaviour
 
     void Start()
     {
-        // The hit arguments are ignored; health is always reread from the game manager.
-        GameManager.onPlayerHit += (o, v) => RefreshHealth();
-        GameManager.onPlayerHealthChanged += RefreshHealth;
+        // Health is always reread from the game manager.
+        GameManager.Instance.OnPlayerAttacked += RefreshHealth;
 
         SubtitlesManager.onSubtitles += OnSubtitles;
 
         // Range must be set before any refresh so the bar scales to max health.
-        _healthbar.SetMinMax(0, GameManager.Instance.maxPlayerHealth);
+        _healthbar.MinValue = 0;
+        _healthbar.MaxValue = GameplaySettings.Instance.PlayerStartingHealth;
+        RefreshHealth();
 
-        Player.onPlayerPickedWeapon += OnPickWeapon;
-        Player.onPlayerAmmoChanged += OnConsumeAmmo;
+        Player.Instance.OnPickWeapon += OnPickWeapon;
+        Player.Instance.OnConsumeAmmo += OnConsumeAmmo;
 
-        MusicManager.Instance.Play();
+        DungeonGenerator.Instance.OnItemPicked += ItemPicked;
+
+        MusicManager.Instance.PlayTrack(true);
     }
 
     private void OnDestroy()
     {
-        MusicManager.Instance.Stop();
+        MusicManager.Instance.PlayTrack(false);
     }
 
     private void OnSubtitles(Wrapper wrapper)
@@ -68,13 +71,13 @@ public partial class UIManager : MonoBehaviour
 
             string[] speechTextArray = SubtitlesManager.Instance.GetSpeechTextArray(wrapper.Text);
 
-            SubtitlesManager.Instance.speakCurrentWordMethod(wrapper, speechTextArray, 0);
+            speakCurrentWordMethod(wrapper, speechTextArray, 0);
         }
         else
         {
             string[] speechTextArray = SubtitlesManager.Instance.GetSpeechTextArray(wrapper.Text);
 
-            SubtitlesManager.Instance.speakCurrentWordMethod(wrapper, speechTextArray, 0);
+            speakCurrentWordMethod(wrapper, speechTextArray, 0);
         }
     }
 
@@ -89,14 +92,14 @@ public partial class UIManager : MonoBehaviour
 
     private void RefreshHealth()
     {
-        _healthbar.SetValue(GameManager.Instance.playerHealth);
+        _healthbar.Value = GameManager.Instance.PlayerHealth;
     }
 
     private void OnPickWeapon(Player.weaponType type, int ammo)
     {
         // The gun panel is hidden only for the none weapon type, yet the magazine text is still
         // updated.
-        _gunUI.SetActive(type != Player.weaponType.none);
+        _gunUI.SetActive(type != Player.weaponType.None);
         _mag.text = ammo.ToString();
     }
 
@@ -122,6 +125,9 @@ public partial class UIManager : MonoBehaviour
     public void ItemPicked(int collected)
     {
         // Total is the count of items to pick in the current level.
-        ItemPicked(collected, GameManager.Instance.level.itemsToPick.Length);
+        ItemPicked(collected, DungeonGenerator.Instance._itemInstances.Count);
     }
+
+    [System.Serializable]
+    public class SubtitlesEvent : UnityEvent<string> { }
 }

@@ -10,6 +10,8 @@ public class WallBreaker : MonoBehaviour {
 	[SerializeField]
 	private bool _ignoreHoleHider;
 	public void Trigger() {
+		_target.Activate(_zSing, 0, _ignoreHoleHider);
+		_target.Destroy(transform.TransformPoint(_explosionPosition));
 	}
 	/// <summary>
 	/// Runs only in the editor, and only while this object is selected.

@@ -75,7 +75,7 @@ public class WeaponHandler : MonoBehaviour {
     public void Activate()
     {
         gameObject.SetActive(true);
-        _player = Player.instance;
+        _player = Player.Instance;
         _animator = GetComponent<Animator>();
         _currentMagAmmo = _magSize;
         _fireCommand = false;
@@ -109,15 +109,13 @@ public class WeaponHandler : MonoBehaviour {
             // is requested.
             if (_player.Ammo >= missingAmmo)
             {
-                // This throws if no handler is subscribed to OnConsumeAmmo; the reserve is only
-                // reduced through that delegate.
-                _player.OnConsumeAmmo.Invoke(missingAmmo * _ammoConsumption);
+                _player.ConsumeAmmo(missingAmmo * _ammoConsumption);
                 _currentMagAmmo = _magSize;
             }
             else
             {
                 _currentMagAmmo += _player.Ammo;
-                _player.OnConsumeAmmo.Invoke(_player.Ammo);
+                _player.ConsumeAmmo(_player.Ammo);
             }
         }
         else
@@ -197,14 +195,9 @@ public class WeaponHandler : MonoBehaviour {
                 decal.transform.position = hitReg.point + hitReg.normal * 0.01f;
             }
 
-            float stunTime = 0f;
-            StateMachine state = null;
-
             if (hit is Enemy)
             {
                 var _en = (hit as Enemy);
-                stunTime = _en.StunTime;
-                state = _en.StateMachine;
 
                 // A hit above the enemy's origin is a headshot. Shifting left by 2 multiplies
                 // damage by 4, so 10 becomes 40.
@@ -218,14 +211,11 @@ public class WeaponHandler : MonoBehaviour {
             {
                 // Force scales with the damage ratio, so a headshot pushes four times harder. This
                 // divides by _damage, so it needs a nonzero _damage.
-                DamageForce damageForce = new DamageForce((hitReg.transform.position - _player.cam.transform.position).normalized * ((_damageForce / _damage) * finalDamage),
-                    stunTime, ForceMode.Impulse, state, _pushback);
-                CyteRel.DamageInfo info = new CyteRel.DamageInfo(finalDamage, damageForce);
-                hit.TakeDamage(this, info);
+                hit.Damage(finalDamage, hitReg.point, (_damageForce / _damage) * finalDamage);
             }
             else
             {
-                hit.TakeDamage(this, new CyteRel.DamageInfo(finalDamage));
+                hit.Damage(finalDamage, hitReg.point, 0);
             }
 
         }

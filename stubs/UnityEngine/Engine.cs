@@ -72,6 +72,9 @@ namespace UnityEngine
             return g;
         }
 
+        /// <summary>Puts an asset (a prefab, say) where Resources.Load finds it, as the project's Resources folder would.</summary>
+        public static void AddResource(string path, Object asset) { Resources.loaded[(path, asset.GetType())] = asset; }
+
         /// <summary>Sets a field by name (a dotted path reaches into nested objects), as the serializer does.</summary>
         public static T Set<T>(T target, string path, object value)
         {

@@ -7,18 +7,28 @@ namespace MalbersAnimations
 	{
 		private void Update()
 		{
+			if (updateMode == UpdateMode.Update)
+				SetTransformReference();
 		}
 
 		private void LateUpdate()
 		{
+			if (updateMode == UpdateMode.LateUpdate)
+				SetTransformReference();
 		}
 
 		private void FixedUpdate()
 		{
+			if (updateMode == UpdateMode.FixedUpdate)
+				SetTransformReference();
 		}
 
 		private void SetTransformReference()
 		{
+			if (position)
+				transform.position = Reference.position;
+			if (rotation)
+				transform.rotation = Reference.rotation;
 		}
 
 		[Tooltip("Transform to follow")]

@@ -14,6 +14,8 @@ namespace CyviRa.ExperienceSystem
         /// </summary>
         [SerializeField] private float _expMultiplierPerLevel;
         [SerializeField] private float _expPowerPerLevel;
+        [Tooltip("Highest level a player can reach")]
+        [SerializeField] private int _maxLevel;
 
         [Space]
         [Header("Rewards")]
@@ -26,24 +28,52 @@ namespace CyviRa.ExperienceSystem
         [SerializeField] private LevelRewardBase _rewardSystem;
         [Tooltip("Special reward interval")]
         [SerializeField] private int _specialRewardFrequency;
-        public LevelRewardBase RewardSystem { get { return null; } }
+        public LevelRewardBase RewardSystem { get { return _rewardSystem; } }
+        public int MaxLevel { get { return _maxLevel; } }
         /// <summary>
         /// Returns the new total experience. The level reached and the experience left over are
         /// written through the two ref parameters, so callers must pass variables.
         /// </summary>
         public int GainExperience(int startingExp, int earnedExp, ref int newLevel, ref int remainderExp)
-        { return 0; }
+        {
+            int exp = startingExp + earnedExp;
+            newLevel = GetLevelByExperience(exp);
+            remainderExp = exp - GetExperienceByLevel(newLevel);
+            return exp;
+        }
+        /// <summary>
+        /// Every _specialRewardFrequency-th level gives a special reward, the others a normal one;
+        /// null when the reward asset has none of that kind.
+        /// </summary>
         public RewardInfo GetReward(int newLevel)
-        { return null; }
+        {
+            bool special = _specialRewardFrequency > 0 && newLevel % _specialRewardFrequency == 0;
+            int index;
+            RewardData data = special ? _rewardSystem.GetSpecialReward(out index) : _rewardSystem.GetNormalReward(out index);
+            if (data == null)
+                return null;
+            return new RewardInfo { level = newLevel, id = index, special = special, amount = _rewardValuePerLevel * newLevel };
+        }
         /// <summary>
         /// Gets amount of experience by the level;
         /// </summary>
         public int GetExperienceByLevel(int level)
-        { return 0; }
+        {
+            // Each level needs _expPerLevel plus a part that grows with the levels before it.
+            float exp = 0;
+            for (int i = 0; i < level; i++)
+                exp += _expPerLevel + _expMultiplierPerLevel * Mathf.Pow(i, _expPowerPerLevel);
+            return Mathf.RoundToInt(exp);
+        }
         /// <summary>
         /// Gets level by experience;
         /// </summary>
         public int GetLevelByExperience(int exp)
-        { return 0; }
+        {
+            int level = 0;
+            while (level < _maxLevel && exp >= GetExperienceByLevel(level + 1))
+                level++;
+            return level;
+        }
     }
 }

@@ -8,8 +8,8 @@ namespace CyviRa.ExperienceSystem
         [SerializeField] protected RewardData[] _normalRewards;
         [SerializeField] protected RewardData[] _specialRewards;
 
-        public RewardData[] NormalRewards { get { return null; } }
-        public RewardData[] SpecialRewards { get { return null; } }
+        public RewardData[] NormalRewards { get { return _normalRewards; } }
+        public RewardData[] SpecialRewards { get { return _specialRewards; } }
         /// <summary>
         /// index receives the position of the chosen reward in NormalRewards.
         /// </summary>
@@ -21,6 +21,15 @@ namespace CyviRa.ExperienceSystem
         /// The array is passed by ref, so this method can replace the field it was given.
         /// </summary>
         private RewardData GetRewardData(ref RewardData[] rewards, out int index)
-        { index = 0; return null; }
+        {
+            // An empty list gives no reward.
+            if (rewards.Length == 0)
+            {
+                index = -1;
+                return null;
+            }
+            index = Random.Range(0, rewards.Length);
+            return rewards[index];
+        }
     }
 }

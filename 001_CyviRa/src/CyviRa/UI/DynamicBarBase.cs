@@ -42,17 +42,17 @@ namespace CyviRa.UI
         /// </summary>
         public d_visualChange OnVisualChanged;
 
-        public virtual float MinValue { get { return 0; } set { } }
-        public virtual float MaxValue { get { return 0; } set { } }
-        public float Value { get { return 0; } set { } }
-        public virtual float FillSpeed { get { return 0; } set { } }
-        public virtual float EmptySpeed { get { return 0; } set { } }
-        public float PreviousValue {  get { return 0; } }
-        public float VisualValue { get { return 0; } }
-        protected float DeltaTime { get { return 0; } }
-        public float VisualValuePercent { get { return 0; } }
-        public float ValuePercent { get { return 0; } }
-        public float PreviousValuePercent { get { return 0; } }
+        public virtual float MinValue { get { return _minValue; } set { InternalSetMinValue(value); } }
+        public virtual float MaxValue { get { return _maxValue; } set { InternalSetMaxValue(value); } }
+        public float Value { get { return InternalGetValue(); } set { InternalSetValue(value); } }
+        public virtual float FillSpeed { get { return _fillSpeed; } set { _fillSpeed = value; } }
+        public virtual float EmptySpeed { get { return _emptySpeed; } set { _emptySpeed = value; } }
+        public float PreviousValue {  get { return _previousValue; } }
+        public float VisualValue { get { return _visualValue; } }
+        protected float DeltaTime { get { return _unescaledDeltaTime ? Time.unscaledDeltaTime : Time.deltaTime; } }
+        public float VisualValuePercent { get { return Mathf.InverseLerp(_minValue, _maxValue, _visualValue); } }
+        public float ValuePercent { get { return Mathf.InverseLerp(_minValue, _maxValue, _value); } }
+        public float PreviousValuePercent { get { return Mathf.InverseLerp(_minValue, _maxValue, _previousValue); } }
 
         // Methods
         private void Awake()
@@ -67,39 +67,82 @@ namespace CyviRa.UI
             Init();
         }
         private void Init()
-        { }
+        {
+            _value = Mathf.Clamp(_value, _minValue, _maxValue);
+            _previousValue = _value;
+            _visualValue = _value;
+            if (!_init)
+            {
+                _init = true;
+                InternalInit();
+            }
+            OnVisualChange();
+        }
         /// <summary>
         /// Hook for subclasses to add setup. Overrides should call the base version first.
         /// </summary>
         protected virtual void InternalInit()
         { }
         public virtual void Empty()
-        { }
+        {
+            Value = _minValue;
+        }
         public virtual void Fill()
-        { }
+        {
+            Value = _maxValue;
+        }
         /// <summary>
         /// Subclasses override this to react to a new value, for example by restarting trace
         /// timing.
         /// </summary>
         protected virtual void InternalSetValue(float newValue)
-        { }
+        {
+            newValue = Mathf.Clamp(newValue, _minValue, _maxValue);
+            if (newValue == _value)
+                return;
+            _previousValue = _value;
+            _value = newValue;
+            _onValueChange.Invoke(_value);
+            if (_value == _minValue)
+                _onEmpty.Invoke(_value);
+            else if (_value == _maxValue)
+                _onFill.Invoke(_value);
+        }
         protected virtual float InternalGetValue()
-        { return 0; }
+        { return _value; }
         protected virtual void InternalSetMinValue(float newValue)
-        { }
+        {
+            _minValue = newValue;
+            Value = _value;
+        }
         protected virtual void InternalSetMaxValue(float newValue)
-        { }
+        {
+            _maxValue = newValue;
+            Value = _value;
+        }
         protected virtual void OnVisualChange()
-        { }
+        {
+            OnVisualChanged?.Invoke();
+        }
         /// <summary>
         /// Steps the visual value towards the target value.
         /// </summary>
         protected virtual void VisualRoutine()
-        { }
+        {
+            if (_visualValue == _value)
+                return;
+            float speed = _value > _visualValue ? _fillSpeed : _emptySpeed;
+            _visualValue = Mathf.MoveTowards(_visualValue, _value, speed * DeltaTime);
+            OnVisualChange();
+        }
         protected virtual void UpdateRoutine()
-        { }
+        {
+            VisualRoutine();
+        }
         private void Update()
-        { }
+        {
+            UpdateRoutine();
+        }
 
         [System.Serializable]
         public class floatEvent : UnityEngine.Events.UnityEvent<float> { }

@@ -14,11 +14,17 @@ namespace CyviRa.UI
 
         // Methods
         private void Start()
-        { }
+        {
+            _bar.OnVisualChanged += Refresh;
+            Refresh();
+        }
         /// <summary>
         /// Copies the bar's current and maximum values into the two text fields.
         /// </summary>
         private void Refresh()
-        { }
+        {
+            _currentValue.text = _bar.Value.ToString();
+            _maxValue.text = _bar.MaxValue.ToString();
+        }
     }
 }

@@ -31,10 +31,23 @@ namespace CyviRa.UI
         private float _traceTimer = 0;
 
         protected override void OnVisualChange()
-        { }
+        {
+            base.OnVisualChange();
+            _fillBar.fillAmount = VisualValuePercent;
+            if (_fillTrace != null)
+                _fillTrace.fillAmount = ValuePercent;
+        }
         protected override void InternalSetValue(float newValue)
-        { }
+        {
+            base.InternalSetValue(newValue);
+            _traceTimer = 0;
+        }
         protected override void UpdateRoutine()
-        { }
+        {
+            base.UpdateRoutine();
+            _traceTimer += DeltaTime;
+            if (_emptyTrace != null && _traceTimer >= _emptyTraceDelay)
+                _emptyTrace.fillAmount = Mathf.MoveTowards(_emptyTrace.fillAmount, VisualValuePercent, _emptyTraceSpeed * DeltaTime);
+        }
     }
 }

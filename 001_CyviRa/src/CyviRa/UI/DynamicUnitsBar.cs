@@ -30,10 +30,11 @@ namespace CyviRa.UI
         protected override void InternalInit()
         {
             base.InternalInit();
+            _units.Add(_unitTemplate);
         }
         private int ValueToUnits(float value)
         {
-            return 0;
+            return Mathf.FloorToInt((value - _minValue) * _unitsPerValue);
         }
 
         /// <summary>
@@ -41,17 +42,36 @@ namespace CyviRa.UI
         /// </summary>
         [ContextMenu("Refresh")]
         private void RefreshUnits()
-        { }
+        {
+            int count = ValueToUnits(_maxValue);
+            while (_units.Count < count)
+                _units.Add(_unitTemplate.Copy());
+            for (int i = 0; i < _units.Count; i++)
+                _units[i].Enable(i < count);
+            OnVisualChange();
+        }
 
         /// <summary>
         /// Changing either bound changes how many units are needed.
         /// </summary>
         protected override void InternalSetMinValue(float newValue)
-        { }
+        {
+            base.InternalSetMinValue(newValue);
+            RefreshUnits();
+        }
         protected override void InternalSetMaxValue(float newValue)
-        { }
+        {
+            base.InternalSetMaxValue(newValue);
+            RefreshUnits();
+        }
         protected override void OnVisualChange()
-        { }
+        {
+            base.OnVisualChange();
+            int count = Mathf.Min(ValueToUnits(_maxValue), _units.Count);
+            int filled = ValueToUnits(_visualValue);
+            for (int i = 0; i < count; i++)
+                _units[i].FillUnit(i < filled);
+        }
         #region Internal Class Unit
         [System.Serializable]
         public class Unit
@@ -65,12 +85,28 @@ namespace CyviRa.UI
             /// </summary>
             [SerializeField] private GameObject _empty;
 
-            public GameObject Fill { get { return null; } }
-            public GameObject Empty { get { return null; } }
+            public GameObject Fill { get { return _fill; } }
+            public GameObject Empty { get { return _empty; } }
             public void FillUnit(bool fill)
-            { }
+            {
+                _fill.SetActive(fill);
+                _empty.SetActive(!fill);
+            }
+            /// <summary>
+            /// An enabled unit shows as empty until it is filled; a disabled one shows nothing.
+            /// </summary>
             public void Enable(bool enable)
-            { }
+            {
+                _fill.SetActive(false);
+                _empty.SetActive(enable);
+            }
+            /// <summary>
+            /// A new unit made of copies of this one's objects, placed beside them.
+            /// </summary>
+            public Unit Copy()
+            {
+                return new Unit { _fill = Instantiate(_fill, _fill.transform.parent), _empty = Instantiate(_empty, _empty.transform.parent) };
+            }
         }
         #endregion
 

@@ -9,7 +9,11 @@ namespace CyviRa.Utilities {
 		private float _currentTime;
 		private Action _callback;
 
+		/// <summary>
+		/// Stopped until Reset, SetTime or an auto-resetting Tick starts it.
+		/// </summary>
 		public Timer() {
+			Clear();
 		}
 
 		/// <summary>
@@ -64,8 +68,11 @@ namespace CyviRa.Utilities {
 		/// with autoReset or stops.
 		/// </summary>
 		public bool Tick(float deltaTime, bool autoReset) {
-			if (!Running)
+			if (!Running) {
+				if (autoReset)
+					Reset();
 				return false;
+			}
 			_currentTime -= deltaTime;
 			if (_currentTime > 0f)
 				return false;

@@ -12,10 +12,13 @@ namespace DinoFracture.Internal
 	{
 		private void Start()
 		{
+			_source = GetComponent<AudioSource>();
 		}
 
 		private void Update()
 		{
+			if (!_source.isPlaying)
+				Destroy(gameObject);
 		}
 
 		private AudioSource _source;

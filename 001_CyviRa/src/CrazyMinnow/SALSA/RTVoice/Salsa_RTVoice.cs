@@ -14,6 +14,11 @@ namespace CrazyMinnow.SALSA.RTVoice
 
 		private void LateUpdate()
 		{
+			if (speak)
+			{
+				speak = false;
+				Speaker.Instance.Speak(speakText, audioSrc);
+			}
 		}
 
 		public AudioSource audioSrc;

@@ -22,18 +22,30 @@ namespace CrazyMinnow.SALSA.RTVoice
 
 		private void OnEnable()
 		{
+			Speaker.Instance.OnSpeakCurrentWord += Speaker_OnSpeakCurrentWord;
 		}
 
 		private void OnDisable()
 		{
+			Speaker.Instance.OnSpeakCurrentWord -= Speaker_OnSpeakCurrentWord;
 		}
 
 		private void Speaker_OnSpeakCurrentWord(Wrapper wrapper, string[] speechTextArray, int wordIndex)
 		{
+			if (wrapper.Uid != uid)
+				return;
+			textSync.player.Stop();
+			textSync.player.Translate(speechTextArray[wordIndex]);
+			textSync.player.Play();
 		}
 
 		private void LateUpdate()
 		{
+			if (speak)
+			{
+				speak = false;
+				uid = Speaker.Instance.SpeakNative(speakText);
+			}
 		}
 
 		public SalsaTextSync textSync;

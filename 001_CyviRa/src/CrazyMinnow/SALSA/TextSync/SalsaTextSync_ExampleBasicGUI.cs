@@ -9,6 +9,13 @@ namespace CrazyMinnow.SALSA.TextSync
 	{
 		private void OnGUI()
 		{
+			var textSync = FindObjectOfType<SalsaTextSync>();
+			text = textSync != null && textSync.player.IsPlaying ? textSync.player.Text : "";
+			if (text.Length > 0)
+			{
+				float height = Screen.height * fillPercentage / 100f;
+				GUI.Box(new Rect(0f, Screen.height - height, Screen.width, height), text);
+			}
 		}
 
 		/// <summary>

@@ -13,6 +13,8 @@ namespace Unity.Advertisement.IosSupport.Components
 
 		public void RequestAuthorizationTracking()
         {
+			ATTrackingStatusBinding.RequestAuthorizationTracking();
+			sentTrackingAuthorizationRequest?.Invoke();
 		}
 	}
 }

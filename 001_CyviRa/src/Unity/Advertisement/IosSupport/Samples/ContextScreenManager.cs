@@ -16,11 +16,20 @@ namespace Unity.Advertisement.IosSupport.Samples
 		/// Start runs once, after Awake and before this object's first Update.
 		/// </summary>
 		private void Start() {
+			if (ATTrackingStatusBinding.GetAuthorizationTrackingStatus() != ATTrackingStatusBinding.AuthorizationTrackingStatus.NOT_DETERMINED)
+				Continue();
+			else if (_noPopup)
+				AutoMode();
+			else
+				Instantiate(contextScreenPrefab).sentTrackingAuthorizationRequest += Continue;
 		}
 		private void AutoMode()   {
+			ATTrackingStatusBinding.RequestAuthorizationTracking();
+			Continue();
 		}
 
         private void Continue() {
+			SceneManager.LoadScene(_nextScene);
 		}
     }
 }

@@ -1,0 +1,7 @@
+using System;
+
+namespace CyviRa.EasySettings {
+	public class SettingsInitParameters {
+		public Action OnSettingsIntialized;
+	}
+}

@@ -1,0 +1,163 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class PlayerTests : TestBase
+{
+    class Dummy : MonoBehaviour, IDamageable, Enemy
+    {
+        public List<int> hits = new List<int>();
+        public GameObject model { get { return gameObject; } }
+        public void Initialize3DModel() { }
+        public void Damage(int damage, Vector3 hitPoint, float force) { hits.Add(damage); }
+        public void AddDamageable(IDamageable dmg) { }
+        public void RemoveDamageable(IDamageable dmg) { }
+    }
+
+    // The example's first level, with its player, rigs, dungeon and managers.
+    static Player Level()
+    {
+        Scenes.Register();
+        SceneManager.LoadScene("Level 1");
+        Engine.Frames(2);
+        return Player.Instance;
+    }
+
+    static T Item<T>(params (string, object)[] fields) where T : CollectableItem
+    {
+        T item = null;
+        Engine.Build(() =>
+        {
+            var g = new GameObject(typeof(T).Name);
+            var pivot = new GameObject("Pivot");
+            pivot.transform.SetParent(g.transform, false);
+            item = g.AddComponent<T>();
+            Engine.Set(item, "_pivot", pivot.transform);
+            Engine.Set(item, "_rotationSpeed", 90f);
+            foreach (var (f, v) in fields) Engine.Set(item, f, v);
+        });
+        return item;
+    }
+
+    static WeaponHandler Rig(string name) { return Scenes.Made.SelectMany(g => g.GetComponentsInChildren<WeaponHandler>(true)).First(w => w.name == name); }
+
+    [Fact]
+    public void TouchedItemsAreCountedAWeaponArmsThePlayerAndTheKeyWins()
+    {
+        var player = Level();
+        var picked = new List<(int, int)>();
+        DungeonGenerator.Instance.OnItemPicked += (c, t) => picked.Add((c, t));
+        int before = DungeonGenerator.Instance.CollectedItems.Count;
+        var item = Item<CollectableItem>();
+        Engine.Frames(5);
+        Assert.NotEqual(Quaternion.identity, item.model.transform.rotation);
+
+        item.SendMessage("OnTriggerEnter", Object.FindObjectOfType<Chaser>().GetComponent<Collider>());
+        Assert.True(item.gameObject.activeSelf);
+        item.SendMessage("OnTriggerEnter", player.GetComponent<Collider>());
+        Assert.False(item.gameObject.activeSelf);
+        Assert.Equal(before + 1, picked.Single().Item1);
+
+        (Player.weaponType, int)? armed = null;
+        player.OnPickWeapon += (type, ammo) => armed = (type, ammo);
+        Item<WeaponItem>(("_type", Player.weaponType.Gun), ("_ammo", 9)).SendMessage("OnTriggerEnter", player.GetComponent<Collider>());
+        Assert.Equal((Player.weaponType.Gun, 9), armed);
+        Assert.Equal(Player.weaponType.Gun, player.WeaponType);
+
+        Assert.False(GameManager.Instance.GameOver);
+        Item<KeyItem>().SendMessage("OnTriggerEnter", player.GetComponent<Collider>());
+        Assert.True(GameManager.Instance.GameOver);
+    }
+
+    [Fact]
+    public void HeldFireEmptiesTheMagazineIntoTheTargetThenReloadsFromTheReserve()
+    {
+        var player = Level();
+        Transform cam = player.cam.transform;
+        Dummy target = null;
+        Engine.Build(() =>
+        {
+            target = new GameObject("Dummy").AddComponent<Dummy>();
+            target.gameObject.AddComponent<BoxCollider>();
+        });
+        target.transform.position = cam.position + cam.forward * 3 + Vector3.up * 0.3f;
+        var consumed = new List<int>();
+        player.OnConsumeAmmo += consumed.Add;
+        player.PickWeapon(Player.weaponType.Gun, 7);
+        Engine.Frame();
+        WeaponHandler pistol = Rig("Pistol"), melee = Rig("Melee");
+        Assert.True(pistol.gameObject.activeSelf && !melee.gameObject.activeSelf);
+        Assert.Equal(6, pistol.CurrentMagAmmo);
+
+        Engine.Hold(KeyCode.Mouse0);
+        for (int i = 0; i < 600 && player.Ammo == 7; i++) Engine.Frame();
+        Engine.Release(KeyCode.Mouse0);
+        Assert.Equal(new[] { 1, 1, 1, 1, 1, 1 }, target.hits);
+        Assert.Equal(new[] { 6 }, consumed);
+        Assert.Equal((1, 6), (player.Ammo, pistol.CurrentMagAmmo));
+
+        // A hit above the enemy's origin counts four times.
+        Engine.Seconds(1);
+        target.transform.position += Vector3.down * 0.6f;
+        Engine.Press(KeyCode.Mouse0);
+        Engine.Frame();
+        Assert.Equal(4, target.hits.Last());
+
+        player.PickWeapon(Player.weaponType.Melee, 0);
+        Engine.Frame();
+        Assert.True(melee.gameObject.activeSelf && !pistol.gameObject.activeSelf);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TheFlightShattersTheWallsLandsInTheTargetRoomAndGivesControlBack()
+    {
+        var player = Level();
+        Room target = DungeonGenerator.Instance.dungeon[1, 0];
+        Assert.True(player.EnterPuzzle());
+        Assert.False(player.EnterPuzzle());
+        player.SendFlying(target.Position);
+        var walls = (List<ShatteredObject>)Engine.Get(player, "fakeWalls");
+        Assert.Equal(3, walls.Count);
+
+        var states = new List<Player.States>();
+        for (int i = 0; i < 900 && (states.Count == 0 || player.State != Player.States.normal); i++)
+        {
+            Engine.Frame();
+            if (states.LastOrDefault() != player.State || states.Count == 0) states.Add(player.State);
+        }
+        Assert.Equal(new[] { Player.States.flying, Player.States.standing_up, Player.States.normal }, states);
+        Assert.All(walls, w => Assert.NotEqual(ShatteredObject.State.idle, w.state));
+        Assert.True(target.CheckIfInside(player.transform.position));
+        Assert.True(player.FpController.enabled && player.FpController.characterController.enabled);
+
+        player.EnterPuzzle();
+        Assert.True(player.ExitPuzzle());
+        Assert.Equal(Player.States.normal, player.State);
+    }
+
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void AfterWinOrLoseTheControllerStaysOff(bool win)
+    {
+        var player = Level();
+        if (win) GameManager.Instance.Win();
+        else GameManager.Instance.Lose();
+        Engine.Frames(3);
+        Assert.False(player.FpController.enabled);
+    }
+
+    [Fact]
+    public void TheKeyringKnowsKeysByName()
+    {
+        Key Named(string name) { return Engine.Set(new Key(), "_name", name); }
+        Keyring ring = null;
+        Engine.Build(() => ring = new GameObject("Ring").AddComponent<Keyring>());
+        ring.AddKey(Named("Cellar"));
+        Assert.True(ring.HasKey(Named("Cellar")));
+        Assert.False(ring.HasKey(Named("Attic")));
+    }
+}
