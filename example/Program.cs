@@ -15,8 +15,10 @@ public static class Program
 {
     const BindingFlags Instance = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-    public static void Main()
+    /// <summary>`--seed N` makes a run repeatable: Unity's Random is otherwise seeded from the clock.</summary>
+    public static void Main(string[] args)
     {
+        if (args.Length == 2 && args[0] == "--seed") UnityEngine.Random.InitState(int.Parse(args[1]));
         Engine.DataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "CyviRa");
         Directory.CreateDirectory(Engine.DataPath);
         Scenes.Register();

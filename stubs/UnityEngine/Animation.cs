@@ -10,13 +10,11 @@ namespace UnityEngine
         readonly Dictionary<string, float> _floats = new Dictionary<string, float>();
 
         public void SetBool(string name, bool value) { _bools[name] = value; }
-        public bool GetBool(string name) { return _bools.TryGetValue(name, out var v) && v; }
 
         // A trigger is a bool that stays set until a transition (none run here) consumes it.
         public void SetTrigger(string name) { _bools[name] = true; }
 
         public void SetInteger(string name, int value) { _ints[name] = value; }
-        public int GetInteger(string name) { return _ints.TryGetValue(name, out var v) ? v : 0; }
 
         public void SetFloat(string name, float value) { _floats[name] = value; }
         public float GetFloat(string name) { return _floats.TryGetValue(name, out var v) ? v : 0f; }
@@ -24,10 +22,5 @@ namespace UnityEngine
 
     public sealed class Animation : Behaviour { }
 
-    public sealed class AnimationClip : Object
-    {
-        [SerializeField] float _length = 1f;
-
-        public float length { get { return _length; } }
-    }
+    public sealed class AnimationClip : Object { }
 }

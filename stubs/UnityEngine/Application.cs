@@ -1,5 +1,4 @@
 // Stand-in for Unity's Application and Cursor; quitting and cursor changes are printed.
-using System.IO;
 
 namespace UnityEngine
 {
@@ -10,11 +9,8 @@ namespace UnityEngine
     public static class Application
     {
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-        public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
         public static int targetFrameRate { get; set; } = -1;
         public static string dataPath { get { return Engine.DataPath; } }
-        public static string persistentDataPath { get { return Path.Combine(Engine.DataPath, "persistent"); } }
 
         public static void Quit()
         {

@@ -21,24 +21,12 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public float spatialBlend { get; set; }
 
         float Duration(AudioClip c) { return c.length / Mathf.Max(Mathf.Abs(pitch), 1e-4f); }
 
         bool ClipPlaying { get { return _playing && clip != null && (loop || Time.time < _startedAt + Duration(clip)); } }
 
         public bool isPlaying { get { return isActiveAndEnabled && (ClipPlaying || Time.time < _oneShotsUntil); } }
-
-        public float time
-        {
-            get
-            {
-                if (!ClipPlaying) return 0f;
-                float t = (Time.time - _startedAt) * Mathf.Abs(pitch);
-                return loop && clip.length > 0f ? t % clip.length : t;
-            }
-            set { _startedAt = Time.time - value / Mathf.Max(Mathf.Abs(pitch), 1e-4f); }
-        }
 
         bool CanPlay()
         {
@@ -110,8 +98,5 @@ namespace UnityEngine.Audio
         }
     }
 
-    public class AudioMixerSnapshot : Object
-    {
-        public void TransitionTo(float timeToReach) { Engine.Say($"mixer snapshot {name} in {timeToReach}s"); }
-    }
+    public class AudioMixerSnapshot : Object { }
 }

@@ -21,11 +21,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return go.GetComponent<T>(); }
 
-        public Component GetComponent(Type type) { return go.GetComponent(type); }
-
         public bool TryGetComponent<T>(out T component) { return go.TryGetComponent(out component); }
-
-        public T[] GetComponents<T>() { return go.GetComponents<T>(); }
 
         public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
 
@@ -116,8 +112,6 @@ namespace UnityEngine
         public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.method == methodName); }
 
         public bool IsInvoking(string methodName) { return invokes.Exists(i => i.method == methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     /// <summary>Base of the things a coroutine may yield.</summary>

@@ -31,13 +31,9 @@ namespace UnityEngine
 
         public Transform transform { get { return (Transform)components[0]; } }
 
-        public GameObject gameObject { get { return this; } }
-
         public string tag { get; set; } = "Untagged";
 
         public int layer { get; set; }
-
-        public bool isStatic { get; set; }
 
         public Scene scene { get { return transform.root.gameObject.sceneValue; } }
 
@@ -132,25 +128,6 @@ namespace UnityEngine
         {
             foreach (var c in Engine.Tree(this, false).ToArray())
                 if (c is MonoBehaviour mb) Engine.Message(mb, methodName, value, true);
-        }
-
-        public static GameObject Find(string name)
-        {
-            foreach (var c in Engine.LiveObjects(typeof(Transform)))
-                if (c.name == name) return ((Transform)c).gameObject;
-            return null;
-        }
-
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            return FindGameObjectsWithTag(tag).FirstOrDefault();
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return Engine.LiveObjects(typeof(Transform)).Select(t => ((Transform)t).gameObject).Where(g => g.tag == tag).ToArray();
         }
     }
 }

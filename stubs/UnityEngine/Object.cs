@@ -14,8 +14,6 @@ namespace UnityEngine
 
         public virtual string name { get { return _name; } set { _name = value; } }
 
-        public int GetInstanceID() { return id; }
-
         internal static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
 
         public static implicit operator bool(Object o) { return !IsNull(o); }

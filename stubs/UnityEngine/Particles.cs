@@ -10,19 +10,12 @@ namespace UnityEngine
         bool _playing, _prewarm;
         ParticleSystemScalingMode _scalingMode = ParticleSystemScalingMode.Local;
 
-        public bool isPlaying { get { return _playing; } }
-
         public MainModule main { get { return new MainModule(this); } }
 
-        // Like Unity, Play and Stop reach the child systems too.
+        // Like Unity, Play reaches the child systems too.
         public void Play()
         {
             foreach (var s in GetComponentsInChildren<ParticleSystem>()) s._playing = true;
-        }
-
-        public void Stop()
-        {
-            foreach (var s in GetComponentsInChildren<ParticleSystem>(true)) s._playing = false;
         }
 
         public struct MainModule

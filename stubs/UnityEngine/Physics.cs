@@ -18,25 +18,9 @@ namespace UnityEngine
     {
         [SerializeField] int m_Mask;
 
-        static readonly string[] builtInLayers = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-
-        public int value { get { return m_Mask; } set { m_Mask = value; } }
-
         public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
 
         public static implicit operator LayerMask(int intVal) { return new LayerMask { m_Mask = intVal }; }
-
-        // Only Unity's built-in layers have names here; the project's own layer names are not known.
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (var n in layerNames)
-            {
-                int layer = Array.IndexOf(builtInLayers, n);
-                if (layer >= 0 && n != "") mask |= 1 << layer;
-            }
-            return mask;
-        }
     }
 
     public struct RaycastHit
@@ -48,33 +32,15 @@ namespace UnityEngine
         public float distance { get; set; }
         public Collider collider { get { return m_Collider; } }
         public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
-        public Rigidbody rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
     }
 
-    // What OnCollisionEnter receives; the host fills the fields by name (Engine.Set).
-    public class Collision
-    {
-        Collider m_Collider;
-        Vector3 m_RelativeVelocity;
-
-        public Collider collider { get { return m_Collider; } }
-        public GameObject gameObject { get { return m_Collider != null ? m_Collider.gameObject : null; } }
-        public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
-        public Rigidbody rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
-        public Vector3 relativeVelocity { get { return m_RelativeVelocity; } }
-    }
+    // What OnCollisionEnter receives.
+    public class Collision { }
 
     public abstract class Collider : Component
     {
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
-
-        public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
-
-        // World-space box around the shape; empty while disabled or inactive, as in Unity.
-        public Bounds bounds { get { return enabled && gameObject.activeInHierarchy ? WorldBounds() : default; } }
-
-        internal abstract Bounds WorldBounds();
 
         // Distance along a unit ray to where it enters the shape; a ray starting inside misses.
         internal abstract bool Intersect(Vector3 origin, Vector3 direction, out float distance, out Vector3 normal);
@@ -141,15 +107,6 @@ namespace UnityEngine
         public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
 
-        internal override Bounds WorldBounds()
-        {
-            var e = new Vector3(Mathf.Abs(size.x), Mathf.Abs(size.y), Mathf.Abs(size.z)) * 0.5f;
-            var b = new Bounds(transform.TransformPoint(center), Vector3.zero);
-            for (int i = 0; i < 8; i++)
-                b.Encapsulate(transform.TransformPoint(center + new Vector3((i & 1) == 0 ? -e.x : e.x, (i & 2) == 0 ? -e.y : e.y, (i & 4) == 0 ? -e.z : e.z)));
-            return b;
-        }
-
         // Slab test in the box's local space; the local ray keeps world distances as its parameter.
         internal override bool Intersect(Vector3 origin, Vector3 direction, out float distance, out Vector3 normal)
         {
@@ -193,39 +150,12 @@ namespace UnityEngine
         }
     }
 
-    public sealed class SphereCollider : Collider
-    {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
-
-        float WorldRadius { get { var s = transform.lossyScale; return radius * Mathf.Max(MaxAbs(s.x, s.y), Mathf.Abs(s.z)); } }
-
-        internal override Bounds WorldBounds() { return new Bounds(transform.TransformPoint(center), Vector3.one * 2f * WorldRadius); }
-
-        internal override bool Intersect(Vector3 origin, Vector3 direction, out float distance, out Vector3 normal)
-        {
-            normal = Vector3.zero;
-            var c = transform.TransformPoint(center);
-            if (!Sphere(origin, direction, c, WorldRadius, out distance)) return false;
-            normal = (origin + direction * distance - c).normalized;
-            return true;
-        }
-    }
-
     public sealed class CapsuleCollider : Collider
     {
         public Vector3 center { get; set; }
         public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2f;
         public int direction { get; set; } = 1;
-
-        internal override Bounds WorldBounds()
-        {
-            CapsuleEnds(transform, center, radius, height, direction, out var a, out var b, out var r);
-            var bounds = new Bounds(a, Vector3.one * 2f * r);
-            bounds.Encapsulate(new Bounds(b, Vector3.one * 2f * r));
-            return bounds;
-        }
 
         internal override bool Intersect(Vector3 origin, Vector3 dir, out float distance, out Vector3 normal)
         {
@@ -262,14 +192,6 @@ namespace UnityEngine
             return isGrounded ? CollisionFlags.Below : CollisionFlags.None;
         }
 
-        internal override Bounds WorldBounds()
-        {
-            CapsuleEnds(transform, center, radius, height, 1, out var a, out var b, out var r);
-            var bounds = new Bounds(a, Vector3.one * 2f * r);
-            bounds.Encapsulate(new Bounds(b, Vector3.one * 2f * r));
-            return bounds;
-        }
-
         internal override bool Intersect(Vector3 origin, Vector3 dir, out float distance, out Vector3 normal)
         {
             CapsuleEnds(transform, center, radius, height, 1, out var a, out var b, out var r);
@@ -280,7 +202,6 @@ namespace UnityEngine
     public sealed class Rigidbody : Component
     {
         public Vector3 velocity { get; set; }
-        public Vector3 angularVelocity { get; set; }
         public bool isKinematic { get; set; }
         public bool useGravity { get; set; } = true;
         public float mass { get; set; } = 1f;
@@ -298,8 +219,6 @@ namespace UnityEngine
         }
 
         public void MovePosition(Vector3 position) { transform.position = position; }
-
-        public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
     }
 
     public static class Physics
@@ -307,8 +226,6 @@ namespace UnityEngine
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
         public const int AllLayers = ~0;
-
-        public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 
         public static bool queriesHitTriggers { get; set; } = true;
 

@@ -56,7 +56,6 @@ namespace UnityEngine
     public sealed class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
-        public Color color { get; set; } = Color.white;
     }
 
     public sealed class SpriteMask : Renderer { }
@@ -204,8 +203,6 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) { _floats[name] = value; }
 
-        public float GetFloat(string name) { return _floats.TryGetValue(name, out var f) ? f : 0f; }
-
         internal override Object CloneAsset() { return new Material(this); }
     }
 
@@ -230,8 +227,6 @@ namespace UnityEngine
     public sealed class Light : Behaviour
     {
         public float intensity { get; set; } = 1f;
-        public Color color { get; set; } = Color.white;
-        public float range { get; set; } = 10f;
     }
 
     public sealed class ReflectionProbe : Behaviour { }

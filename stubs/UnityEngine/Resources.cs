@@ -13,8 +13,6 @@ namespace UnityEngine
 
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 
-        public static Object Load(string path) { return Load(path, typeof(Object)); }
-
         public static Object Load(string path, Type type)
         {
             if (loaded.TryGetValue((path, type), out var cached) && cached) return cached;

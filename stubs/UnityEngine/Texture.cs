@@ -11,9 +11,6 @@ namespace UnityEngine
     public class Texture : Object
     {
         internal int w, h;
-
-        public int width { get { return w; } }
-        public int height { get { return h; } }
     }
 
     public sealed class Texture2D : Texture
@@ -157,8 +154,6 @@ namespace UnityEngine
         public static RenderTexture active { get; set; }
 
         public int depth { get; set; }
-
-        public void Release() { }
     }
 
     public sealed class Cubemap : Texture { }

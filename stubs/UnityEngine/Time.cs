@@ -12,7 +12,6 @@ namespace UnityEngine
         public static float fixedTime { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time - Engine.levelLoadTime; } }
         public static int frameCount { get; internal set; }
 
         public static float timeScale

@@ -9,8 +9,6 @@ namespace TMPro
         [SerializeField] protected Color m_fontColor = Color.white;
 
         public string text { get { return m_text; } set { m_text = value; } }
-
-        public Color color { get { return m_fontColor; } set { m_fontColor = value; } }
     }
 
     public class TextMeshProUGUI : TMP_Text { }

@@ -3,8 +3,6 @@ namespace UnityEngine.EventSystems
 {
     public abstract class UIBehaviour : MonoBehaviour { }
 
-    public class EventSystem : UIBehaviour { }
-
     public interface IEventSystemHandler { }
 
     public interface IPointerClickHandler : IEventSystemHandler
@@ -12,13 +10,7 @@ namespace UnityEngine.EventSystems
         void OnPointerClick(PointerEventData eventData);
     }
 
-    public class BaseEventData
-    {
-        public BaseEventData(EventSystem eventSystem) { }
-    }
+    public class BaseEventData { }
 
-    public class PointerEventData : BaseEventData
-    {
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-    }
+    public class PointerEventData : BaseEventData { }
 }

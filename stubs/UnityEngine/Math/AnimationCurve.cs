@@ -52,49 +52,6 @@ namespace UnityEngine
             }
         }
 
-        public int length => m_Keys.Count;
-        public Keyframe this[int index] => m_Keys[index];
-
-        private int IndexOfTime(float time)
-        {
-            for (int i = 0; i < m_Keys.Count; i++) if (m_Keys[i].time == time) return i;
-            return -1;
-        }
-
-        private int InsertSorted(Keyframe key)
-        {
-            int i = 0;
-            while (i < m_Keys.Count && m_Keys[i].time < key.time) i++;
-            m_Keys.Insert(i, key);
-            return i;
-        }
-
-        public int AddKey(Keyframe key) => IndexOfTime(key.time) >= 0 ? -1 : InsertSorted(key);
-
-        public int AddKey(float time, float value)
-        {
-            if (IndexOfTime(time) >= 0) return -1;
-            int i = InsertSorted(new Keyframe(time, value));
-            if (i > 0 && i < m_Keys.Count - 1)
-            {
-                Keyframe prev = m_Keys[i - 1], next = m_Keys[i + 1];
-                float slope = next.time != prev.time ? (next.value - prev.value) / (next.time - prev.time) : 0f;
-                m_Keys[i] = new Keyframe(time, value, slope, slope);
-            }
-            return i;
-        }
-
-        public int MoveKey(int index, Keyframe key)
-        {
-            Keyframe old = m_Keys[index];
-            m_Keys.RemoveAt(index);
-            if (IndexOfTime(key.time) >= 0) key.time = old.time;
-            return InsertSorted(key);
-        }
-
-        public void RemoveKey(int index) => m_Keys.RemoveAt(index);
-        public void ClearKeys() => m_Keys.Clear();
-
         public float Evaluate(float time)
         {
             int n = m_Keys.Count;
@@ -114,14 +71,6 @@ namespace UnityEngine
             if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
             float slope = (valueEnd - valueStart) / (timeEnd - timeStart);
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
-        }
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value) => Linear(timeStart, value, timeEnd, value);
-
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
         }
 
         public bool Equals(AnimationCurve other)

@@ -13,9 +13,6 @@ namespace UnityEngine
 
         public Vector3 center { get => m_Center; set => m_Center = value; }
         public Vector3 size { get => m_Extents * 2f; set => m_Extents = value * 0.5f; }
-        public Vector3 extents { get => m_Extents; set => m_Extents = value; }
-        public Vector3 min { get => m_Center - m_Extents; set => SetMinMax(value, max); }
-        public Vector3 max { get => m_Center + m_Extents; set => SetMinMax(min, value); }
 
         public void SetMinMax(Vector3 min, Vector3 max)
         {
@@ -23,76 +20,10 @@ namespace UnityEngine
             m_Center = min + m_Extents;
         }
 
-        public bool Contains(Vector3 point)
-        {
-            Vector3 lo = min, hi = max;
-            return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
-        }
-
-        public void Encapsulate(Vector3 point) => SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
-
-        public void Encapsulate(Bounds bounds)
-        {
-            Encapsulate(bounds.m_Center - bounds.m_Extents);
-            Encapsulate(bounds.m_Center + bounds.m_Extents);
-        }
-
-        public void Expand(float amount)
-        {
-            amount *= 0.5f;
-            m_Extents += new Vector3(amount, amount, amount);
-        }
-
-        public void Expand(Vector3 amount) => m_Extents += amount * 0.5f;
-
-        public bool Intersects(Bounds b)
-        {
-            Vector3 lo = min, hi = max, blo = b.min, bhi = b.max;
-            return lo.x <= bhi.x && hi.x >= blo.x && lo.y <= bhi.y && hi.y >= blo.y && lo.z <= bhi.z && hi.z >= blo.z;
-        }
-
-        public bool IntersectRay(Ray ray) => IntersectRay(ray, out _);
-
-        public bool IntersectRay(Ray ray, out float distance)
-        {
-            distance = 0f;
-            if (Contains(ray.origin)) return true;
-            Vector3 lo = min, hi = max, o = ray.origin, d = ray.direction;
-            float tMin = float.NegativeInfinity, tMax = float.PositiveInfinity;
-            for (int i = 0; i < 3; i++)
-            {
-                if (MathF.Abs(d[i]) < 1e-12f)
-                {
-                    if (o[i] < lo[i] || o[i] > hi[i]) return false;
-                    continue;
-                }
-                float t1 = (lo[i] - o[i]) / d[i], t2 = (hi[i] - o[i]) / d[i];
-                if (t1 > t2) (t1, t2) = (t2, t1);
-                tMin = MathF.Max(tMin, t1);
-                tMax = MathF.Min(tMax, t2);
-                if (tMin > tMax) return false;
-            }
-            if (tMax < 0f) return false;
-            distance = MathF.Max(tMin, 0f);
-            return true;
-        }
-
-        public Vector3 ClosestPoint(Vector3 point)
-        {
-            Vector3 lo = min, hi = max;
-            return new Vector3(Mathf.Clamp(point.x, lo.x, hi.x), Mathf.Clamp(point.y, lo.y, hi.y), Mathf.Clamp(point.z, lo.z, hi.z));
-        }
-
-        public float SqrDistance(Vector3 point) => (ClosestPoint(point) - point).sqrMagnitude;
-
-        public static bool operator ==(Bounds a, Bounds b) => a.m_Center == b.m_Center && a.m_Extents == b.m_Extents;
-        public static bool operator !=(Bounds a, Bounds b) => !(a == b);
-
         public bool Equals(Bounds other) => m_Center.Equals(other.m_Center) && m_Extents.Equals(other.m_Extents);
         public override bool Equals(object other) => other is Bounds b && Equals(b);
         public override int GetHashCode() => m_Center.GetHashCode() ^ (m_Extents.GetHashCode() << 2);
 
         public override string ToString() => "Center: " + m_Center + ", Extents: " + m_Extents;
-        public string ToString(string format) => "Center: " + m_Center.ToString(format) + ", Extents: " + m_Extents.ToString(format);
     }
 }

@@ -28,16 +28,6 @@ namespace UnityEngine
 
         public static Vector3 insideUnitSphere => onUnitSphere * MathF.Cbrt(value);
 
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                float a = value * 2f * MathF.PI;
-                float r = MathF.Sqrt(value);
-                return new Vector2(r * MathF.Cos(a), r * MathF.Sin(a));
-            }
-        }
-
         public static Quaternion rotation
         {
             get
@@ -47,7 +37,5 @@ namespace UnityEngine
                 return new Quaternion(s1 * MathF.Sin(u2), s1 * MathF.Cos(u2), s2 * MathF.Sin(u3), s2 * MathF.Cos(u3));
             }
         }
-
-        public static Quaternion rotationUniform => rotation;
     }
 }

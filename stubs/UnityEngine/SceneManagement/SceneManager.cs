@@ -1,5 +1,4 @@
 // Stand-in for Unity's SceneManager: scene builders and the build order come from the host.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -21,16 +20,7 @@ namespace UnityEngine.SceneManagement
         internal string sceneName;
 
         public string name { get { return sceneName; } }
-        public int buildIndex { get { return Array.IndexOf(Engine.BuildOrder, sceneName); } }
-        public bool isLoaded { get { return handle != 0; } }
         public bool IsValid() { return handle != 0; }
-
-        public GameObject[] GetRootGameObjects()
-        {
-            var self = this;
-            return Engine.LiveObjects(typeof(Transform)).Select(t => (Transform)t)
-                .Where(t => t.parent == null && t.gameObject.scene == self).Select(t => t.gameObject).ToArray();
-        }
 
         public static bool operator ==(Scene a, Scene b) { return a.handle == b.handle; }
         public static bool operator !=(Scene a, Scene b) { return a.handle != b.handle; }
@@ -48,8 +38,6 @@ namespace UnityEngine.SceneManagement
         {
             return Engine.scenes.FirstOrDefault(s => s.name == name);
         }
-
-        public static Scene CreateScene(string sceneName) { return CreateScene(sceneName, new CreateSceneParameters()); }
 
         public static Scene CreateScene(string sceneName, CreateSceneParameters parameters)
         {

@@ -8,8 +8,6 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour
     {
         [SerializeField] Color m_Color = Color.white;
-
-        public virtual Color color { get { return m_Color; } set { m_Color = value; } }
     }
 
     public abstract class MaskableGraphic : Graphic { }
@@ -50,8 +48,6 @@ namespace UnityEngine.UI
         public virtual float value { get { return m_Value; } set { ChangeValue(value, true); } }
 
         public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-
-        public virtual void SetValueWithoutNotify(float input) { ChangeValue(input, false); }
 
         void ChangeValue(float input, bool notify)
         {
