@@ -69,6 +69,12 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(type, true);
             c.go = this;
             components.Add(c);
+            // Like Unity, a new box collider fits the object's mesh.
+            if (c is BoxCollider box && GetComponent<MeshFilter>()?.sharedMesh is Mesh mesh)
+            {
+                box.center = mesh.bounds.center;
+                box.size = mesh.bounds.size;
+            }
             Engine.Added(c);
             return c;
         }
