@@ -19,7 +19,7 @@ public static class Program
     public static void Main(string[] args)
     {
         if (args.Length == 2 && args[0] == "--seed") UnityEngine.Random.InitState(int.Parse(args[1]));
-        Engine.DataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "CyviRa");
+        Engine.DataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "CyviRa");
         Directory.CreateDirectory(Engine.DataPath);
         Scenes.Register();
         SceneManager.LoadScene(Engine.BuildOrder[0]);
