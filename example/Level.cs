@@ -101,6 +101,7 @@ public static partial class Scenes
     {
         var g = Make("Stalker", null, typeof(Rigidbody), typeof(CapsuleCollider), typeof(Animator), typeof(Eyes), typeof(Emoter), typeof(SalsaTextSync), typeof(AudioSource));
         g.transform.position = new Vector3(RoomSize, 0f, 0f);
+        g.layer = 2; // Ignore Raycast: its own capsule must not hide it from the player's sight line
         g.GetComponent<Rigidbody>().isKinematic = true;
         var head = Make("StalkerHead", g.transform);
         head.transform.localPosition = new Vector3(0f, 1.6f, 0f);
