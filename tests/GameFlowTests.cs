@@ -65,6 +65,18 @@ public class GameFlowTests : TestBase
         Engine.Press(KeyCode.Escape);
         Engine.Frame();
         Assert.False(game.Paused || container.activeSelf);
+
+        // A level restarted while paused runs on its own objects at full speed.
+        game.Pause(true);
+        menu.Restart();
+        Engine.Frames(2);
+        Assert.Single(Object.FindObjectsOfType<GameManager>());
+        Assert.Single(Object.FindObjectsOfType<Player>());
+        Assert.Single(Object.FindObjectsOfType<SFXManager>());
+        Assert.Equal(1f, Time.timeScale);
+        Engine.Press(KeyCode.Escape);
+        Engine.Frame();
+        Assert.True(GameManager.Instance.Paused);
     }
 
     [Fact]
@@ -140,6 +152,12 @@ public class GameFlowTests : TestBase
     public void TheMainMenuStepsTheSavedLevelWithinTheLevelsAndPlaysIt()
     {
         Scenes.Register();
+        SceneManager.LoadScene(GameplaySettings.Instance.MainMenu);
+        Engine.Frame();
+        Find<MainMenu>().Play();
+        Engine.Frame();
+        Assert.Equal("Level 1", SceneManager.GetActiveScene().name);
+
         SaveSystem.Save("Current Level", 2);
         SaveSystem.LoadGame();
         SaveSystem.saveFile.playerLevelUp.newLevel = 5;

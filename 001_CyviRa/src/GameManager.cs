@@ -12,7 +12,7 @@ using CyviRa.Utilities;
 using Random = UnityEngine.Random;
 
 /// <summary>
-/// Persistent singleton that owns pause, win and lose, experience and rewards, and the ambient
+/// Singleton that owns pause, win and lose, experience and rewards, and the ambient
 /// noise, flicker and power-cut routines.
 /// </summary>
 public class GameManager : MonoBehaviour
@@ -100,9 +100,6 @@ public class GameManager : MonoBehaviour
         if (_instance == null)
         {
             _instance = this;
-
-            // Survives scene loads; any later duplicate destroys itself in the else branch.
-            DontDestroyOnLoad(gameObject);
         }
         else
         {

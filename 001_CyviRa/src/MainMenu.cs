@@ -15,9 +15,8 @@ public class MainMenu : MonoBehaviour
 
     public void Refresh()
     {
-        // When nothing is saved this yields 0, which Play turns into "Level 0" until the user
-        // steps the level.
-        _selectedLevel = SaveSystem.Load<int>("Current Level", default);
+        // When nothing is saved this yields the first level.
+        _selectedLevel = SaveSystem.Load<int>("Current Level", 1);
 
         _selectedLevelText.text = $"{_selectedLevel}";
     }

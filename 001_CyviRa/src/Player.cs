@@ -123,8 +123,6 @@ public class Player : MonoSingleton<Player>
     /// </summary>
     private void Awake()
     {
-        DontDestroyOnLoad(this.gameObject);
-
         rbody = GetComponent<Rigidbody>();
         fpController = GetComponent<FirstPersonAIO>();
         fpController.mouseLook.mouseSensitivity = fpControllerMouseSensitivity;

@@ -12,11 +12,8 @@ public class SFXManager : MonoBehaviour
 
     void Awake()
     {
-        // The most recently awakened instance becomes the static one and persists across scene
-        // loads.
+        // The most recently awakened instance becomes the static one.
         _instance = this;
-
-        DontDestroyOnLoad(gameObject);
     }
 
     void Start()

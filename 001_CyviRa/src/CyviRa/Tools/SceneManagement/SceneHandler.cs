@@ -17,6 +17,7 @@ namespace CyviRa.Tools.SceneManagement
 
         public static void LoadTransitionScene(string sceneName)
         {
+            UnityEngine.Time.timeScale = 1f;
             SceneManager.LoadScene(sceneName);
         }
 
