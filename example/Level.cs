@@ -27,9 +27,9 @@ public static partial class Scenes
 
         var player = Player();
         var chaser = Chaser();
-        Ui();
         Stalker();
         Dungeon(player, chaser);
+        Ui();
         Add<PropsManager>(Make("PropsManager", null), ("_propSpawnChance", 50f), ("_propDatabase", new PropHandler[] { PlacedProps(), WindowProps() }));
     }
 
@@ -177,7 +177,8 @@ public static partial class Scenes
             ("_sliderDelay", 0.5f), ("_sliderSpeed", 100f), ("_sliderAcceleration", 50f), ("_rewardIcon", Make("RewardIcon", expBox.transform).AddComponent<Image>()),
             ("_levelText", Text("ExpLevel", expBox.transform)), ("_itemRewardTemplate", rewardItem));
         reward.SetActive(false);
-        Add<GameOverPanel>(over, ("_winPanel", win), ("_losePanel", lose), ("_levelNumber", Text("LevelNumber", over.transform)), ("_expPanel", exp));
+        var panel = Add<GameOverPanel>(over, ("_winPanel", win), ("_losePanel", lose), ("_levelNumber", Text("LevelNumber", over.transform)), ("_expPanel", exp));
+        ((UnityEngine.Events.UnityEvent)Engine.Get(exp, "_onLevelUp")).AddListener(panel.PlayLevelUpSound);
         win.SetActive(false);
         lose.SetActive(false);
         expBox.SetActive(false);

@@ -99,13 +99,14 @@ public class GameFlowTests : TestBase
         Assert.False(Panel("_winPanel").activeSelf);
         Chaser.Instance.OnPlayerAttacked?.Invoke();
         Assert.Equal(0, game.PlayerHealth);
+        Assert.Equal(0f, bar.Value);
     }
 
     [Fact]
     public void WinningGivesExperienceAndRewardsOnlyTheFirstTime()
     {
         SaveSystem.LoadGame();
-        SaveSystem.saveFile.playerExp = 200;
+        SaveSystem.saveFile.playerExp = 240;
         SaveSystem.saveFile.playerLevelUp.newLevel = 2;
         SaveSystem.SaveGame();
         var game = Level(2);
@@ -113,7 +114,7 @@ public class GameFlowTests : TestBase
         game.Win();
         SaveSystem.LoadGame();
         var save = SaveSystem.saveFile;
-        Assert.Equal(400, save.playerExp);
+        Assert.Equal(430, save.playerExp);
         Assert.Equal(4, save.playerLevelUp.newLevel);
         Assert.Equal(new[] { 3, 4 }, save.rewards.Select(r => r.level));
         Assert.Equal(2, save.currentLevel);
@@ -123,15 +124,15 @@ public class GameFlowTests : TestBase
 
         Engine.Seconds(10f);
         var popup = Find<ExpPopup>();
-        Assert.Equal("200", ((TextMeshProUGUI)Engine.Get(popup, "_earnedExp")).text);
-        Assert.Equal(400f, ((Slider)Engine.Get(popup, "_expSlider")).value);
+        Assert.Equal("190", ((TextMeshProUGUI)Engine.Get(popup, "_earnedExp")).text);
+        Assert.Equal(430f, ((Slider)Engine.Get(popup, "_expSlider")).value);
         Assert.Equal("4", ((TextMeshProUGUI)Engine.Get(popup, "_levelText")).text);
         var reward = ((System.Collections.Generic.List<ExpPopupReward>)Engine.Get(popup, "_itemRewards")).Single();
         Assert.Equal("70", ((TextMeshProUGUI)Engine.Get(reward, "_amount")).text);
 
         game.Win();
         SaveSystem.LoadGame();
-        Assert.Equal(400, SaveSystem.saveFile.playerExp);
+        Assert.Equal(430, SaveSystem.saveFile.playerExp);
     }
 
     [Theory]

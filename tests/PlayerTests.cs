@@ -47,9 +47,8 @@ public class PlayerTests : TestBase
     public void TouchedItemsAreCountedAWeaponArmsThePlayerAndTheKeyWins()
     {
         var player = Level();
-        var picked = new List<(int, int)>();
-        DungeonGenerator.Instance.OnItemPicked += (c, t) => picked.Add((c, t));
-        int before = DungeonGenerator.Instance.CollectedItems.Count;
+        string Hud(string field) => ((TMPro.TextMeshProUGUI)Engine.Get(UIManager.Instance, field)).text;
+        Assert.Equal("0/8", Hud("_pickItemsText"));
         var item = Item<CollectableItem>();
         Engine.Frames(5);
         Assert.NotEqual(Quaternion.identity, item.model.transform.rotation);
@@ -58,7 +57,8 @@ public class PlayerTests : TestBase
         Assert.True(item.gameObject.activeSelf);
         item.SendMessage("OnTriggerEnter", player.GetComponent<Collider>());
         Assert.False(item.gameObject.activeSelf);
-        Assert.Equal(before + 1, picked.Single().Item1);
+        item.SendMessage("OnTriggerEnter", player.GetComponent<Collider>());
+        Assert.Equal("1/8", Hud("_pickItemsText"));
 
         (Player.weaponType, int)? armed = null;
         player.OnPickWeapon += (type, ammo) => armed = (type, ammo);
@@ -75,6 +75,7 @@ public class PlayerTests : TestBase
     public void HeldFireEmptiesTheMagazineIntoTheTargetThenReloadsFromTheReserve()
     {
         var player = Level();
+        string Hud(string field) => ((TMPro.TextMeshProUGUI)Engine.Get(UIManager.Instance, field)).text;
         Transform cam = player.cam.transform;
         Dummy target = null;
         Engine.Build(() =>
@@ -90,6 +91,7 @@ public class PlayerTests : TestBase
         WeaponHandler pistol = Rig("Pistol"), melee = Rig("Melee");
         Assert.True(pistol.gameObject.activeSelf && !melee.gameObject.activeSelf);
         Assert.Equal(6, pistol.CurrentMagAmmo);
+        Assert.Equal(("6", "7"), (Hud("_mag"), Hud("_ammo")));
 
         Engine.Hold(KeyCode.Mouse0);
         for (int i = 0; i < 600 && player.Ammo == 7; i++) Engine.Frame();
@@ -97,6 +99,7 @@ public class PlayerTests : TestBase
         Assert.Equal(new[] { 1, 1, 1, 1, 1, 1 }, target.hits);
         Assert.Equal(new[] { 6 }, consumed);
         Assert.Equal((1, 6), (player.Ammo, pistol.CurrentMagAmmo));
+        Assert.Equal(("6", "1"), (Hud("_mag"), Hud("_ammo")));
 
         // A hit above the enemy's origin counts four times.
         Engine.Seconds(1);
@@ -104,6 +107,7 @@ public class PlayerTests : TestBase
         Engine.Press(KeyCode.Mouse0);
         Engine.Frame();
         Assert.Equal(4, target.hits.Last());
+        Assert.Equal("5", Hud("_mag"));
 
         player.PickWeapon(Player.weaponType.Melee, 0);
         Engine.Frame();

@@ -60,7 +60,7 @@ public class CollectableItem : MonoBehaviour, IUpdateable
             // collected once.
             gameObject.SetActive(false);
 
-            DungeonGenerator.Instance.CollectItem(this);
+            UIManager.Instance.ItemPicked(++Player.Instance.collectedItems);
         }
     }
 

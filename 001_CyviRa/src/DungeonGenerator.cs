@@ -106,6 +106,7 @@ public class DungeonGenerator : MonoSingleton<DungeonGenerator>
     public Room CurrentRoom => currentRoom;
     public ReadOnlyCollection<CollectableItem> CollectedItems => _collectedItems.AsReadOnly();
     public bool ChanginRoom => _changingRoom > 0;
+    public int ItemsNeeded => _itemsNeeded;
 
 
     /// <summary>

@@ -79,6 +79,12 @@ public class ExpPopup : MonoBehaviour
 		_container.SetActive(true);
 		_earnedExp.text = (newExp - oldExp).ToString();
 
+		// Past the last level reached, the slider goes on toward the next one up to the experience reached.
+		GameManager.LevelUpInfo last = levelUps[levelUps.Length - 1];
+		if (last.leveledUp && newExp > last.nextLevelExp)
+			levelUps = new List<GameManager.LevelUpInfo>(levelUps) { new GameManager.LevelUpInfo { previousLevelExp = last.nextLevelExp, newLevel = last.newLevel,
+				nextLevelExp = ExperienceTable.GetProgression(ExperienceTable.progressionType.Player).progression[last.newLevel].experience } }.ToArray();
+
 		StartCoroutine(SliderRoutine(oldExp, newExp, levelUps));
 	}
 

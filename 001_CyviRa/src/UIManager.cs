@@ -41,6 +41,7 @@ public partial class UIManager : MonoBehaviour
     {
         // Health is always reread from the game manager.
         GameManager.Instance.OnPlayerAttacked += RefreshHealth;
+        GameManager.Instance.OnGameOver += win => RefreshHealth();
 
         SubtitlesManager.onSubtitles += OnSubtitles;
 
@@ -52,7 +53,7 @@ public partial class UIManager : MonoBehaviour
         Player.Instance.OnPickWeapon += OnPickWeapon;
         Player.Instance.OnConsumeAmmo += OnConsumeAmmo;
 
-        DungeonGenerator.Instance.OnItemPicked += ItemPicked;
+        ItemPicked(Player.Instance.collectedItems);
 
         MusicManager.Instance.PlayTrack(true);
     }
@@ -97,20 +98,23 @@ public partial class UIManager : MonoBehaviour
 
     private void OnPickWeapon(Player.weaponType type, int ammo)
     {
-        // The gun panel is hidden only for the none weapon type, yet the magazine text is still
-        // updated.
+        // The gun panel is hidden only for the none weapon type.
         _gunUI.SetActive(type != Player.weaponType.None);
-        _mag.text = ammo.ToString();
+        RefreshWeapons();
     }
 
     private void OnConsumeAmmo(int amount)
     {
-        _mag.text = amount.ToString();
+        RefreshWeapons();
     }
 
-    private void RefreshWeapons()
+    /// <summary>
+    /// Shows the rounds in the current weapon's magazine and the player's reserve.
+    /// </summary>
+    public void RefreshWeapons()
     {
-
+        _mag.text = Player.Instance.CurrentWeapon.CurrentMagAmmo.ToString();
+        _ammo.text = Player.Instance.Ammo.ToString();
     }
 
     public void ItemPicked(int collected, int total)
@@ -125,7 +129,7 @@ public partial class UIManager : MonoBehaviour
     public void ItemPicked(int collected)
     {
         // Total is the count of items to pick in the current level.
-        ItemPicked(collected, DungeonGenerator.Instance._itemInstances.Count);
+        ItemPicked(collected, DungeonGenerator.Instance.ItemsNeeded);
     }
 
     [System.Serializable]

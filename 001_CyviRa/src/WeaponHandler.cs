@@ -109,8 +109,8 @@ public class WeaponHandler : MonoBehaviour {
             // is requested.
             if (_player.Ammo >= missingAmmo)
             {
-                _player.ConsumeAmmo(missingAmmo * _ammoConsumption);
                 _currentMagAmmo = _magSize;
+                _player.ConsumeAmmo(missingAmmo * _ammoConsumption);
             }
             else
             {
@@ -139,6 +139,7 @@ public class WeaponHandler : MonoBehaviour {
                 else
                 {
                     _currentMagAmmo--;
+                    UIManager.Instance.RefreshWeapons();
                     InternalFire();
                 }
             }

@@ -122,7 +122,7 @@ namespace UnityEngine
         {
             bool received = false;
             foreach (var c in components.ToArray())
-                if (c is MonoBehaviour mb && !mb.destroyed)
+                if (c is MonoBehaviour mb && !mb.destroyed && activeInHierarchy)
                     received |= Engine.Message(mb, methodName, value, true);
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError($"SendMessage {methodName} has no receiver!");
