@@ -22,12 +22,12 @@ public static partial class Scenes
             }
 
         var items = new List<DungeonGenerator.ItemInstanceData>();
-        string[] names = { "Skull", "Candle", "Doll", "Book", "Bell" };
+        string[] names = { "Skull", "Candle" };
         for (int i = 0; i < names.Length; i++)
             items.Add(new DungeonGenerator.ItemInstanceData { item = Item<CollectableItem>(names[i], i * 15f, i * 15f + 15f), index = i });
         items.Add(new DungeonGenerator.ItemInstanceData { item = Item<KeyItem>("Key", 75f, 100f), index = names.Length });
 
-        Add<DungeonGenerator>(g, ("dungeonSize", new Vector2Int(Width, Depth)), ("puzzleRoomsCount", 2), ("startingRoom", Vector2Int.zero),
+        Add<DungeonGenerator>(g, ("dungeonSize", new Vector2Int(Width, Depth)), ("puzzleRoomsCount", 8), ("startingRoom", Vector2Int.zero),
             ("initialDoorChance", 0.8f), ("doorSize", new Vector2(2f, 2.5f)), ("wallThickness", 0.2f), ("wallHeight", WallHeight), ("tileSize", 1f),
             ("wallGraffityChance", 0.2f), ("timeBetweenChangesMinMax", new Vector2(30f, 60f)), ("changedDoorsMinMax", new Vector2Int(1, 3)),
             ("changedRoomsMinMax", new Vector2Int(1, 3)), ("timeBetweenShowingPuzzleIndicators", new Vector2(10f, 20f)), ("puzzleIndicatorChance", 0.25f),

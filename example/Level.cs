@@ -27,7 +27,7 @@ public static partial class Scenes
 
         var player = Player();
         var chaser = Chaser();
-        Stalker();
+        Stalker(player);
         Dungeon(player, chaser);
         Ui();
         Add<PropsManager>(Make("PropsManager", null), ("_propSpawnChance", 50f), ("_propDatabase", new PropHandler[] { PlacedProps(), WindowProps() }));
@@ -84,7 +84,10 @@ public static partial class Scenes
 
     static Chaser Chaser()
     {
-        var g = Make("Chaser", null, typeof(MeshRenderer), typeof(Animator), typeof(AudioSource), typeof(BoxCollider));
+        var g = Make("Chaser", null, typeof(MeshRenderer), typeof(Animator), typeof(AudioSource));
+        var body = g.AddComponent<BoxCollider>();
+        body.center = Vector3.up;
+        body.size = new Vector3(0.8f, 2f, 0.8f);
         var ragdoll = Make("ChaserRagdoll", g.transform);
         for (int i = 0; i < 3; i++) Make($"Bone{i}", ragdoll.transform, typeof(Rigidbody), typeof(BoxCollider)).GetComponent<Rigidbody>().isKinematic = true;
         ragdoll.AddComponent<Ragdoll>();
@@ -97,18 +100,19 @@ public static partial class Scenes
             ("hitPlayerSound", Clip("HitPlayer")));
     }
 
-    static void Stalker()
+    static void Stalker(Transform player)
     {
         var g = Make("Stalker", null, typeof(Rigidbody), typeof(CapsuleCollider), typeof(Animator), typeof(Eyes), typeof(Emoter), typeof(SalsaTextSync), typeof(AudioSource));
         g.transform.position = new Vector3(RoomSize, 0f, 0f);
         g.layer = 2; // Ignore Raycast: its own capsule must not hide it from the player's sight line
         g.GetComponent<Rigidbody>().isKinematic = true;
-        var head = Make("StalkerHead", g.transform);
-        head.transform.localPosition = new Vector3(0f, 1.6f, 0f);
+        var body = g.GetComponent<CapsuleCollider>();
+        body.center = Vector3.up;
+        body.radius = 0.3f;
         var ragdoll = Make("StalkerRagdoll", g.transform);
         Make("StalkerBone", ragdoll.transform, typeof(Rigidbody), typeof(BoxCollider));
         ragdoll.SetActive(false);
-        Add<Stalker>(g, ("_speakSource", g.GetComponent<AudioSource>()), ("_ragdoll", ragdoll.AddComponent<Ragdoll>()), ("_head", head.transform),
+        Add<Stalker>(g, ("_speakSource", g.GetComponent<AudioSource>()), ("_ragdoll", ragdoll.AddComponent<Ragdoll>()), ("_head", player.GetChild(0)),
             ("_normalEmote", "smile"), ("_scaryEmote", "scream"), ("_scaryEmoteChance", 0.5f),
             ("_scaryModeDuration._minRange", 5f), ("_scaryModeDuration._maxRange", 10f), ("_teleportDistance", 8f), ("_disappearAngle", 45f), ("_stareDistance", 6f), ("_stareAngle", 20f),
             ("_stareDuration._time", 3f), ("_speakRateScary", 0.8f), ("_speakRateAndroidScary", 0.6f), ("_pitchScary", 0.6f),

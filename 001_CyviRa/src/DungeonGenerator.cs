@@ -277,9 +277,13 @@ public class DungeonGenerator : MonoSingleton<DungeonGenerator>
 
         // Example: a 4x3 dungeon needs 4 + 3 = 7 items.
         _itemsNeeded = dungeonSize.x + dungeonSize.y;
-        // One random instance is granted up front and removed, so the remaining list no longer
-        // contains it; an empty list throws here.
-        int randomItemIndex = Random.Range(0, _itemInstances.Count);
+        // One random instance other than the key is granted up front and removed, so the remaining
+        // list no longer contains it; a list without such an instance never leaves this loop.
+        int randomItemIndex;
+        do
+        {
+            randomItemIndex = Random.Range(0, _itemInstances.Count);
+        } while (_itemInstances[randomItemIndex].item.isKey);
         _itemInstances[randomItemIndex].collected = true;
         CollectItem(_itemInstances[randomItemIndex].item);
         _itemInstances.RemoveAt(randomItemIndex);

@@ -35,7 +35,7 @@ namespace CrazyMinnow.SALSA
 
     public class Eyes : MonoBehaviour
     {
-        public Transform LookTarget { get; private set; }
+        public Transform LookTarget;
 
         public void SetLookAtTarget(Transform target) { LookTarget = target; }
 
