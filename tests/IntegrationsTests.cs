@@ -53,6 +53,12 @@ public class IntegrationsTests : TestBase
         Assert.Equal("one", textSync.player.Text);
         Engine.Seconds(1f);
         Assert.Equal("three", textSync.player.Text);
+
+        native.enabled = false;
+        voice.speak = true;
+        Engine.Frame();
+        voice.speak = true;
+        Assert.Equal(3, Printed(() => Engine.Seconds(1f)).Split("speech: hello there").Length);
     }
 
     [Fact]
@@ -79,6 +85,8 @@ public class IntegrationsTests : TestBase
         Assert.Equal(tester.dialogue, tester.salsaTextSync.player.Text);
         Assert.Equal(2, shown.Split("lip-sync:").Length);
         Assert.Contains("gui box (x:0.00, y:810.00, width:1920.00, height:270.00): Hey guys.", shown);
+        Engine.Seconds(18.3f);
+        Assert.DoesNotContain("gui box", Printed(() => Engine.Frame()));
 
         var events = new[] { "startedSalsaingEvent", "stoppedSalsaingEvent", "visemeTriggeredEvent" };
         Assert.All(events, e => Assert.NotNull(Engine.Get(salsa, e)));

@@ -117,8 +117,8 @@ namespace Crosstales.RTVoice
             }
             else elapsed += Time.deltaTime;
             float interval = SecondsPerWord / Mathf.Max(current.rate, 0.01f);
-            while (current != null && nextWord < words.Length && elapsed >= nextWord * interval)
-                OnSpeakCurrentWord?.Invoke(current.wrapper, words, nextWord++);
+            for (; current != null && nextWord < words.Length && elapsed >= nextWord * interval; nextWord++)
+                OnSpeakCurrentWord?.Invoke(current.wrapper, words, nextWord);
             if (current != null && nextWord >= words.Length && elapsed >= words.Length * interval) Finish();
         }
 

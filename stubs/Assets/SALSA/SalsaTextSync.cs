@@ -6,18 +6,21 @@ namespace CrazyMinnow.SALSA.TextSync
 {
     public class TextSyncPlayer
     {
+        const float SecondsPerWord = 0.3f;
+        float end;
         public string Text { get; private set; } = "";
-        public bool IsPlaying { get; private set; }
+        public bool IsPlaying { get { return Time.time < end; } }
 
         public void Translate(string text) { Text = text ?? ""; }
 
         public void Play()
         {
-            Engine.Say("lip-sync: " + string.Join(" ", Text.Split(new[] { ' ', '\t', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries)));
-            IsPlaying = true;
+            var words = Text.Split(new[] { ' ', '\t', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
+            Engine.Say("lip-sync: " + string.Join(" ", words));
+            end = Time.time + words.Length * SecondsPerWord;
         }
 
-        public void Stop() { IsPlaying = false; }
+        public void Stop() { end = Time.time; }
     }
 
     public class SalsaTextSync : MonoBehaviour
