@@ -157,12 +157,13 @@ public class AmbienceTests : TestBase
 
         var first = Menu();
         Assert.Equal((0.75f, 0.75f, 0.5f), (Value(first, "_sfx"), Value(first, "_music"), Value(first, "_look")));
-        Assert.Equal((0.75f, -5f, 0.5f), (AudioListener.volume, Db("MusicVolume"), MusicSource()));
+        // Look sets the scene's ambient light, not the music
+        Assert.Equal((0.75f, -5f, 0.5f, 1f), (AudioListener.volume, Db("MusicVolume"), RenderSettings.ambientIntensity, MusicSource()));
 
         float sensitivity = GameManager.Instance.Player.sensitivity;
         first.SetSfx(0.3f);
         first.SetLook(0.8f);
-        Assert.Equal((0.3f, 0.8f), (AudioListener.volume, MusicSource()));
+        Assert.Equal((0.3f, 0.8f, 1f), (AudioListener.volume, RenderSettings.ambientIntensity, MusicSource()));
         Assert.Equal(sensitivity + 6f, GameManager.Instance.Player.sensitivity, 3);
 
         int opened = 0, closed = 0;
@@ -178,6 +179,7 @@ public class AmbienceTests : TestBase
         AudioListener.volume = 1f;
         var second = Menu();
         Assert.Equal((0.3f, 0.8f, 0.3f), (Value(second, "_sfx"), Value(second, "_look"), AudioListener.volume));
+        Assert.Equal(sensitivity + 6f, GameManager.Instance.Player.sensitivity, 3);
     }
 
     [Fact]

@@ -39,11 +39,10 @@ public class MusicManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The look setting's luminosity sets how loud the music source plays, under the mixer's music
-    /// volume.
+    /// The look setting's luminosity sets the scene's brightness (its ambient light intensity).
     /// </summary>
     public void SetLuminosity(float luminosity)
     {
-        _audio.volume = luminosity;
+        RenderSettings.ambientIntensity = luminosity;
     }
 }

@@ -55,6 +55,7 @@ public class SettingsMenu : MonoBehaviour
 			AudioListener.volume = _sfx.value;
 			AudioSettings.Instance.SetMusic(_music.value);
 			LookSensitivity = _look.value;
+			_player.sensitivity = _baseSensitivity + (LookSensitivity - 0.5f) * 20;
 
 			// Luminosity is driven by the look value, not a separate setting.
 			MusicManager.Instance.SetLuminosity(_look.value);

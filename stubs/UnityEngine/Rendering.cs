@@ -1,5 +1,6 @@
-// Stand-in for Unity's renderers, meshes, materials, shaders, lights and gizmos: nothing is drawn,
-// but the data the game builds (mesh arrays, material assignments and values) is kept as Unity keeps it.
+// Stand-in for Unity's renderers, meshes, materials, shaders, lights, render settings and gizmos: nothing is drawn
+// (a change of the ambient light is printed), but the data the game builds (mesh arrays, material assignments
+// and values) is kept as Unity keeps it.
 using System;
 using System.Collections.Generic;
 
@@ -233,7 +234,19 @@ namespace UnityEngine
 
     public static class RenderSettings
     {
+        static float _ambientIntensity = 1f;
+
         public static bool fog { get; set; }
+
+        public static float ambientIntensity
+        {
+            get { return _ambientIntensity; }
+            set
+            {
+                _ambientIntensity = value;
+                Engine.Say($"ambient intensity {value}");
+            }
+        }
     }
 
     // Gizmos are editor drawings: only the colour is kept.
