@@ -45,6 +45,7 @@ public class EffectsTests : TestBase
         new GameObject("Managers", typeof(UpdateManager));
         var g = new GameObject("Peep");
         g.SetActive(false);
+        g.transform.localScale = Vector3.one * 2;
         var eye = Child("Eye", g.transform);
         eye.localScale = Vector3.one * .5f;
         var peep = Add<PeepingEye>(g, ("_eye", eye), ("_lidObject", eye), ("_lidSpeed", 3f), ("_eyeSpeed", 10f), ("_patterns", Lids(Lid.Close)),
@@ -60,6 +61,10 @@ public class EffectsTests : TestBase
             Engine.Seconds(seconds);
             Equal((false, target, x), ((bool)Engine.Get(peep, "_close"), (int)Engine.Get(peep, "_chosenEyeTarget"), Mathf.Round(eye.localPosition.x * 10) / 10));
         }
+        // Open, the eye grows to the holder's scale (2); once there and the wait is over, a new pattern starts
+        Engine.Set(peep, "_patterns", Lids(Lid.Close));
+        Engine.Seconds(1f);
+        True((bool)Engine.Get(peep, "_close"));
     }
 
     [Fact]
@@ -150,7 +155,8 @@ public class EffectsTests : TestBase
     public void CapturesWritePngsOfTheGivenSize()
     {
         var capture = Add<CameraCapture>(new GameObject("Camera", typeof(Camera)), ("_size", new Vector2Int(8, 4)));
-        var folder = Directory.CreateDirectory(Application.dataPath + "/CameraCapture/").FullName;
+        // The folder does not exist yet: the capture makes it
+        var folder = Application.dataPath + "/CameraCapture/";
         capture.Capture();
         capture.Capture360();
         Engine.Press(KeyCode.R);

@@ -44,8 +44,8 @@ public class CameraCapture : MonoBehaviour
         renderedTexture.Apply();
 
         byte[] byteArray = renderedTexture.EncodeToPNG();
-        // Writes under the project data folder; the CameraCapture folder has to exist or the write
-        // throws.
+        // Writes under the project data folder, creating the CameraCapture folder when missing.
+        System.IO.Directory.CreateDirectory(Application.dataPath + "/CameraCapture");
         System.IO.File.WriteAllBytes(Application.dataPath + "/CameraCapture/ScreenshotSplit" + fileCounter + ".png", byteArray);
 
         Camera.targetTexture = null;
@@ -133,6 +133,7 @@ public class CameraCapture : MonoBehaviour
         tex.Apply();
 
         byte[] byteArray = tex.EncodeToPNG();
+        System.IO.Directory.CreateDirectory(Application.dataPath + "/CameraCapture");
         System.IO.File.WriteAllBytes(Application.dataPath + "/CameraCapture/Screenshot360" + fileCounter + ".png", byteArray);
 
         Camera.targetTexture = null;

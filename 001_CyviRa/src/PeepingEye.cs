@@ -87,8 +87,8 @@ public class PeepingEye : MonoBehaviour, IUpdateable
                 if(_waitTimer > 0) { return; }
 
                 // A new pattern is picked once the timer has run out and the eye is within 5% of
-                // full scale.
-                if(_eye.localScale.y is > .95f and < 1.05f)
+                // the original scale.
+                if(_eye.localScale.y / _originalScale.y is > .95f and < 1.05f)
                     RestartLid();
                 break;
         }
