@@ -151,13 +151,29 @@ public class PlayerTests : TestBase
     }
 
     [Fact]
-    public void TheKeyringKnowsKeysByName()
+    public void TheKeyringPicksUpKeysInReachAndKnowsThemByName()
     {
-        Key Named(string name) { return Engine.Set(new Key(), "_name", name); }
+        Key Lying(string name, float x)
+        {
+            var key = new GameObject(name).AddComponent<Key>();
+            key.transform.position = new Vector3(x, 0, 0);
+            return Engine.Set(key, "_name", name);
+        }
         Keyring ring = null;
-        Engine.Build(() => ring = new GameObject("Ring").AddComponent<Keyring>());
-        ring.AddKey(Named("Cellar"));
-        Assert.True(ring.HasKey(Named("Cellar")));
-        Assert.False(ring.HasKey(Named("Attic")));
+        Key cellar = null, attic = null;
+        Engine.Build(() =>
+        {
+            var sfx = new GameObject("SFX").AddComponent<SFXManager>();
+            Engine.Set(Engine.Set(sfx, "_sfxChannel", Engine.Prefab("Channel").AddComponent<AudioSource>()), "_totalSfxChannels", 1);
+            ring = new GameObject("Ring").AddComponent<Keyring>();
+            ring.getKeySound = new AudioClip { name = "GetKey" };
+            cellar = Lying("Cellar", 3);
+            attic = Lying("Attic", 20);
+        });
+        Engine.Frame();
+        // Within keyPickUpDistance (10) the key is taken with a sound; beyond it, it stays
+        Assert.Equal((false, true, true), (cellar.gameObject.activeSelf, attic.gameObject.activeSelf, SFXManager.Instance.GetComponentInChildren<AudioSource>().isPlaying));
+        Assert.True(ring.HasKey(Lying("Cellar", 50)));
+        Assert.False(ring.HasKey(attic));
     }
 }

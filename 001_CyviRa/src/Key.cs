@@ -1,10 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// A key the Keyring holds; keys are told apart by Name.
+/// A key lying in the world until a Keyring picks it up; keys are told apart by Name.
 /// </summary>
-[System.Serializable]
-public class Key
+public class Key : MonoBehaviour
 {
     [SerializeField] private string _name;
 

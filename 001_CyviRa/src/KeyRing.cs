@@ -27,6 +27,13 @@ public class Keyring : MonoBehaviour
     }
     void Update()
     {
-
+        // Every key left in the world within reach is picked up: held, heard, and taken away.
+        foreach(var key in FindObjectsOfType<Key>())
+        {
+            if (Vector3.Distance(key.transform.position, transform.position) > keyPickUpDistance) { continue; }
+            AddKey(key);
+            SFXManager.Instance.PlaySfx(getKeySound, transform.position);
+            key.gameObject.SetActive(false);
+        }
     }
 }
