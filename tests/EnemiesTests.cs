@@ -67,7 +67,7 @@ public class EnemiesTests : TestBase
     }
 
     [Fact]
-    public void TheChaserGoesOnlyThroughOpenDoors()
+    public void TheSeenChaserGoesOnlyThroughOpenDoorsTheUnseenOneBustsAShutDoor()
     {
         var gen = Level();
         var chaser = Chaser.Instance;
@@ -77,7 +77,12 @@ public class EnemiesTests : TestBase
             if (door != null)
                 door.doorIsOpen = false;
         chaser.Initialize(room);
+        Engine.Frame();
+        Door bust = Array.Find(room.doors, d => d != null && d.destroyed);
+        Assert.Same(bust.room1 == room ? bust.room2 : bust.room1, chaser.currentRoom);
 
+        chaser.Initialize(room);
+        chaser.PlayerSawRoom(room);
         Engine.Seconds(3f);
         Assert.Same(room, chaser.currentRoom);
 

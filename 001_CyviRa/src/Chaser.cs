@@ -131,7 +131,8 @@ public class Chaser : MonoSingleton<Chaser>, IDamageable, Enemy
   /// <summary>
   /// [Optional] lets callers leave out room; the argument then arrives as null.
   /// Without a room the chaser takes the way to the player through open doors, or a random open
-  /// door by chanceOfChoosingRandomEntry; unseen and not chasing, it may teleport to a random room.
+  /// door by chanceOfChoosingRandomEntry; unseen, it also busts through a shut door on its way.
+  /// Unseen and not chasing, it may teleport to a random room.
   /// </summary>
   [MethodImpl(MethodImplOptions.NoInlining)]
   protected void MoveToNextRoom([Optional] Room room, bool teleport = false)
@@ -157,6 +158,15 @@ public class Chaser : MonoSingleton<Chaser>, IDamageable, Enemy
       transform.position = room.transform.position + worldOffset;
       if (!_justSpawned)
         source.PlayOneShot(teleportSound);
+    }
+    else
+    {
+      Door door = Array.Find(currentRoom.doors, d => d != null && (d.room1 == room || d.room2 == room));
+      if (!door.doorIsOpen && !door.destroyed)
+      {
+        door.Shatter(Mathf.Sign(Vector3.Dot(room.transform.position - door.transform.position, door.transform.forward)));
+        source.PlayOneShot(unseedDoorBustSound);
+      }
     }
     _justSpawned = false;
     currentRoom = room;
@@ -290,7 +300,7 @@ public class Chaser : MonoSingleton<Chaser>, IDamageable, Enemy
   }
 
   /// <summary>
-  /// Rooms joined to room through an open door.
+  /// Rooms joined to room through an open door, or through any door while the chaser is unseen.
   /// </summary>
   [MethodImpl(MethodImplOptions.NoInlining)]
   private List<Room> Neighbours(Room room)
@@ -299,15 +309,15 @@ public class Chaser : MonoSingleton<Chaser>, IDamageable, Enemy
     List<Room.Exit> exits = room.Exits;
     for (int i = 0; i < exits.Count; i++)
     {
-      if (exits[i].neighbour != null && room.doors[i].doorIsOpen)
+      if (exits[i].neighbour != null && (room.doors[i].doorIsOpen || !visible))
         res.Add(exits[i].neighbour);
     }
     return res;
   }
 
   /// <summary>
-  /// The shortest way through open doors from the chaser's room to target, without the chaser's
-  /// room; empty when target is that room or cannot be reached.
+  /// The shortest way through the doors Neighbours takes from the chaser's room to target, without
+  /// the chaser's room; empty when target is that room or cannot be reached.
   /// </summary>
   [MethodImpl(MethodImplOptions.NoInlining)]
   private List<Room> PathTo(Room target)
