@@ -102,7 +102,7 @@ public class DungeonTests : TestBase
                 Assert.Same(door, gen.dungeon[at.x, at.y].doors[i ^ 1]);
                 Assert.Equal(exit, Vector3.Scale(door.transform.position, new Vector3(1, 0, 1)));
                 Assert.Equal(64, wall.vertices.Length);
-                Assert.Equal(1f, Quaternion.Dot(door.transform.rotation, door.transform.rotation), 3);
+                Assert.Equal(1f, Mathf.Abs(Vector3.Dot(door.transform.forward, room.walls[i].gameObject.transform.forward)), 3);
             }
 
         Assert.Same(gen.dungeon[0, 0], gen.currentRoom);

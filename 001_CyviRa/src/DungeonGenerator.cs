@@ -184,7 +184,7 @@ public class DungeonGenerator : MonoSingleton<DungeonGenerator>
             Random.Range(timeBetweenChangesMinMax.x, timeBetweenChangesMinMax.y);
         _changingRoom = 0;
         xDoorRotation = Quaternion.identity;
-        yDoorRotation = Quaternion.identity;
+        yDoorRotation = Quaternion.Euler(0, 90, 0);
 
         //reset rooms and doors pools
         shatteredObjectsPool = new Dictionary<ShatteredObject, List<ShatteredObject>>()

@@ -253,8 +253,8 @@ public class Room: MonoBehaviour
             walls[i].gameObject = wall;
             wall.transform.localPosition = new Vector3(i == 2 ? size.x/2 : -size.x/2,wallHeight/2, 0);
             wall.transform.localRotation = Quaternion.identity;
-            // Turns the wall to face the room's centre.
-            wall.transform.localRotation = Quaternion.LookRotation(-wall.transform.localPosition);
+            // Turns the wall, level, to face the room's centre.
+            wall.transform.localRotation = Quaternion.LookRotation(new Vector3(-wall.transform.localPosition.x, 0, 0));
             wall.AddComponent<MeshFilter>();
             walls[i].renderer = wall.AddComponent<MeshRenderer>();
             walls[i].filter = wall.GetComponent<MeshFilter>();
