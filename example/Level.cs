@@ -85,15 +85,13 @@ public static partial class Scenes
     static Chaser Chaser()
     {
         var g = Make("Chaser", null, typeof(MeshRenderer), typeof(Animator), typeof(AudioSource));
-        var body = g.AddComponent<BoxCollider>();
-        body.center = Vector3.up;
-        body.size = new Vector3(0.8f, 2f, 0.8f);
+        g.AddComponent<BoxCollider>().size = new Vector3(0.8f, 2f, 0.8f);
         var ragdoll = Make("ChaserRagdoll", g.transform);
         for (int i = 0; i < 3; i++) Make($"Bone{i}", ragdoll.transform, typeof(Rigidbody), typeof(BoxCollider)).GetComponent<Rigidbody>().isKinematic = true;
         ragdoll.AddComponent<Ragdoll>();
         ragdoll.SetActive(false);
         return Add<Chaser>(g, ("speed", 3f), ("unseenSpeed", 6f), ("chanceOfChoosingRandomEntry", 0.2f), ("chanceOfRandomTeleport", 0.1f),
-            ("chaseTeleportChance", 0.3f), ("teleportRoomDistance", 2), ("catchDistance", 1.5f), ("chaseTimeMinMax", new Vector2(10f, 20f)),
+            ("chaseTeleportChance", 0.3f), ("teleportRoomDistance", 2), ("catchDistance", 1.5f), ("worldOffset", Vector3.up), ("chaseTimeMinMax", new Vector2(10f, 20f)),
             ("_despawnDelay._time", 5f), ("rend", g.GetComponent<MeshRenderer>()), ("animator", g.GetComponent<Animator>()), ("source", g.GetComponent<AudioSource>()),
             ("sawChaserRoomSounds", new[] { Clip("ChaserSeen") }), ("chaseSounds", new[] { Clip("ChaserGrowl") }), ("timeBetweenChaseSoundsMinMax", new Vector2(3f, 6f)),
             ("teleportSound", Clip("Teleport")), ("stopChaseSounds", new[] { Clip("ChaserStop") }), ("unseedDoorBustSound", Clip("DoorBust")),

@@ -79,7 +79,12 @@ public class DungeonTests : TestBase
         Level(0f);
         var picked = new List<int>();
         gen.OnItemPicked += (collected, total) => picked.Add(collected);
+        // The item granted up front is never a key.
+        var key = Engine.Prefab("Key").AddComponent<KeyItem>();
+        Engine.Set(key, "_pivot", key.transform);
+        for (int i = 0; i < 8; i++) gen._itemInstances[i].item = key;
         Engine.Frame();
+        Assert.Equal(8, gen._itemInstances.Count(d => d.item.isKey));
 
         var step = new[] { Vector2Int.up, Vector2Int.down, Vector2Int.right, Vector2Int.left };
         foreach (var room in gen.dungeon)

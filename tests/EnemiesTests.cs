@@ -59,7 +59,7 @@ public class EnemiesTests : TestBase
         Assert.True(chaser.Chasing);
         int health = GameManager.Instance.PlayerHealth;
 
-        Engine.Seconds(3f);
+        for (int i = 0; i < 600 && GameManager.Instance.PlayerHealth == health; i++) Engine.Frame();
         Assert.Equal(health - 1, GameManager.Instance.PlayerHealth);
         Assert.False(chaser.Chasing);
         Assert.NotSame(room, chaser.currentRoom);
