@@ -55,8 +55,10 @@ public class DungeonTests : TestBase
             var placed = Engine.Prefab("Props").AddComponent<PlacedProps>();
             var prop = new PlacedProps.PropData();
             Engine.Set(prop, "_prefab", Engine.Prefab("Chair"));
-            Engine.Set(placed, "_props", new[] { prop });
-            Engine.Set(placed, "_maxProps", Engine.Set(new AdvanceRange(), "_maxRange", 1f));
+            var table = new PlacedProps.PropData();
+            Engine.Set(table, "_prefab", Engine.Prefab("Table"));
+            Engine.Set(placed, "_props", new[] { prop, table });
+            Engine.Set(placed, "_maxProps", Engine.Set(Engine.Set(new AdvanceRange(), "_minRange", 1f), "_maxRange", 3f));
             var props = Make("PropsManager").AddComponent<PropsManager>();
             Engine.Set(props, "_propSpawnChance", 100f);
             Engine.Set(props, "_propDatabase", new PropHandler[] { placed });
@@ -147,6 +149,15 @@ public class DungeonTests : TestBase
         next.gameObject.SendMessage("OnTriggerEnter", player);
         Engine.Frame();
         Assert.Equal(2, Object.FindObjectsOfType<PlacedProps>().Length);
+        Assert.Contains(Object.FindObjectsOfType<Transform>(), t => t.name == "Table(Clone)");
+        // Under a moved parent the handler still turns its props away from itself.
+        var handler = Object.FindObjectsOfType<PlacedProps>().Single(h => h.transform.position == next.Position);
+        var holder = Make("Holder");
+        holder.transform.position = new Vector3(5, 0, 5);
+        handler.transform.SetParent(holder.transform, true);
+        handler.Spawn(next);
+        foreach (Transform prop in handler.transform)
+            Assert.Equal(1f, Vector3.Dot(prop.forward, (prop.position - next.Position).normalized), 3);
         Assert.Empty(Engine.Exceptions);
     }
 

@@ -8,13 +8,12 @@ public class PlacedProps : PropHandler
 
     protected override void OnSpawn(Room room)
     {
-        var i = 0;
         var count = _maxProps.GetRandomInt();
-        // The loop count is drawn once from _maxProps, while i is never changed, so every
-        // spawned prop uses the first entry in _props.
+        // The loop count is drawn once from _maxProps, and each spawned prop draws its own entry
+        // from _props.
         for(int j = 0; j < count; j++)
         {
-            var propData = _props[i];
+            var propData = _props[Random.Range(0, _props.Length)];
             // Priority is ceiling, then face-against-wall, then stick-to-wall, and floor when none
             // are set.
             var spawnPosition = propData.InCeling ? room.Ceiling : propData.FaceAgainstWall ? room.WallPosition : propData.StickToWall ? room.Wall : room.Floor;
@@ -23,14 +22,14 @@ public class PlacedProps : PropHandler
             prop.transform.position = spawnPosition + new Vector3(0, propData.VerticalOffset, 0);
             // Turning to face the handler and then rotating 180 degrees makes each prop face away
             // from the room's reference point.
-            prop.transform.LookAt(transform.localPosition, prop.transform.up);
+            prop.transform.LookAt(transform.position, prop.transform.up);
             prop.transform.Rotate(transform.up, 180);
 
             if(propData.RandomizeRotation)
             {
                 // The int overload gives whole degrees from 0 to 149.
                 var angle = Random.Range(0, 150);
-                prop.transform.Rotate(prop.transform.forward, angle);
+                prop.transform.Rotate(prop.transform.forward, angle, Space.World);
             }
 
             _spawnedProps.Add(prop);
