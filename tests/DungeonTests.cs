@@ -85,8 +85,10 @@ public class DungeonTests : TestBase
         var key = Engine.Prefab("Key").AddComponent<KeyItem>();
         Engine.Set(key, "_pivot", key.transform);
         for (int i = 0; i < 8; i++) gen._itemInstances[i].item = key;
+        gen.ceilingMaterial = new Material(Shader.Find("Ceiling"));
         Engine.Frame();
         Assert.Equal(8, gen._itemInstances.Count(d => d.item.isKey));
+        var wallMat = GameManager.Instance.GetLevelMaterial(GraphicSettings.materialPairType.Wall);
 
         var step = new[] { Vector2Int.up, Vector2Int.down, Vector2Int.right, Vector2Int.left };
         foreach (var room in gen.dungeon)
@@ -98,6 +100,7 @@ public class DungeonTests : TestBase
                 var wall = room.walls[i].filter.sharedMesh;
                 Assert.Equal(exit, Vector3.Scale(room.walls[i].gameObject.transform.position, new Vector3(1, 0, 1)));
                 Assert.Equal(wall.vertices.Length, wall.normals.Length);
+                Assert.Equal(new[] { wallMat }, room.walls[i].renderer.sharedMaterials);
                 Assert.Equal(!inside, room.Exits[i].isCorner);
                 if (!inside)
                 {
@@ -107,6 +110,7 @@ public class DungeonTests : TestBase
                 var door = room.doors[i];
                 Assert.Same(gen.dungeon[at.x, at.y], room.Exits[i].neighbour);
                 Assert.Same(door, gen.dungeon[at.x, at.y].doors[i ^ 1]);
+                Assert.Same(door, room.FindConnectingDoor(gen.dungeon[at.x, at.y]));
                 Assert.Equal(exit, Vector3.Scale(door.transform.position, new Vector3(1, 0, 1)));
                 Assert.Equal(64, wall.vertices.Length);
                 Assert.Equal(1f, Mathf.Abs(Vector3.Dot(door.transform.forward, room.walls[i].gameObject.transform.forward)), 3);
@@ -116,6 +120,16 @@ public class DungeonTests : TestBase
         Assert.True(gen.currentRoom.Visualized && gen.currentRoom.isFinished);
         Assert.NotEmpty(picked);
         Assert.Same(gen.dungeon[2, 2], gen.chaser.currentRoom);
+
+        // Item content stands on any wall, doorless or not; taking it away retextures the ceiling.
+        foreach (var room in gen.dungeon) room.AddSpecialContent(Room.RoomContents.Item);
+        Assert.Equal(9, Object.FindObjectsOfType<ItemTrigger>().Length);
+        var mid = gen.dungeon[1, 1];
+        var ceiling = mid.GetComponentsInChildren<MeshRenderer>().Single(r => r.name == "Ceiling");
+        mid.RemoveSpecialContent();
+        Assert.NotSame(gen.ceilingMaterial, ceiling.sharedMaterial);
+        mid.RegenerateRoom();
+        Assert.All(mid.walls, w => Assert.Equal(8, w.filter.sharedMesh.vertices.Length));
         Assert.Empty(Engine.Exceptions);
 
         var shattered = gen.GetShatteredObjectFromPool(gen.shatteredDoor);
@@ -158,6 +172,10 @@ public class DungeonTests : TestBase
         handler.Spawn(next);
         foreach (Transform prop in handler.transform)
             Assert.Equal(1f, Vector3.Dot(prop.forward, (prop.position - next.Position).normalized), 3);
+
+        // Shown with impaired visibility, the room shows the item it holds.
+        start.VisualizeRoom(true);
+        Assert.True(start.GetComponentInChildren<CollectableItem>().model.activeSelf);
         Assert.Empty(Engine.Exceptions);
     }
 

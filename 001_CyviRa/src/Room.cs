@@ -215,10 +215,9 @@ public class Room: MonoBehaviour
             wall.AddComponent<MeshRenderer>();
             walls[i].filter = wall.GetComponent<MeshFilter>();
             walls[i].renderer = wall.GetComponent<MeshRenderer>();
-            // Slot 0 is left null and only slot 1 carries the wall material, so the mesh's single
-            // submesh draws with a null material.
-            materials = new Material[2];
-            materials[1] = wallMat;
+            // The wall mesh has a single submesh, drawn with the wall material.
+            materials = new Material[1];
+            materials[0] = wallMat;
             
             walls[i].renderer.materials = materials;
 
@@ -259,8 +258,8 @@ public class Room: MonoBehaviour
             walls[i].renderer = wall.AddComponent<MeshRenderer>();
             walls[i].filter = wall.GetComponent<MeshFilter>();
             walls[i].renderer = wall.GetComponent<MeshRenderer>();
-            materials = new Material[2];
-            materials[1] = wallMat;
+            materials = new Material[1];
+            materials[0] = wallMat;
             walls[i].renderer.materials = materials;
             
             if(useDoor)
@@ -419,19 +418,19 @@ public class Room: MonoBehaviour
                         break;
                 }
 
-                // doors[randomWall] must be non-null here, otherwise this throws.
-                visual.transform.position = doors[randomWall].transform.position;
+                // The chosen wall's exit is where its door stands, and is there on a wall without one.
+                visual.transform.position = FindExitPosition(randomWall);
                 visual.transform.position = new Vector3(visual.transform.position.x,
                     UnityEngine.Random.Range(minHeight, maxHeight), visual.transform.position.z);
                 walls[randomWall].gameObject.AddComponent<ItemTrigger>().itemIndex =
                     itemIndex;
                 // Overwrites the earlier position: the visual ends up mid-height, two wall
-                // thicknesses from the centre on the side away from the chosen door.
+                // thicknesses from the centre on the side away from the chosen wall.
                 visual.transform.position = transform.position +
                                             new Vector3(0, wallHeight / 2, 0) +
-                                            (transform.position - doors[randomWall].transform.position).normalized *
+                                            (transform.position - FindExitPosition(randomWall)).normalized *
                                             (wallThickness * 2);
-                Vector3 forward = doors[randomWall].transform.position - transform.position;
+                Vector3 forward = FindExitPosition(randomWall) - transform.position;
                 visual.transform.rotation = Quaternion.LookRotation(forward, Vector3.up);
                 visual.transform.parent = transform;
                 break;
@@ -510,10 +509,11 @@ public class Room: MonoBehaviour
                     ceilMat.color = new Color(0.5f, 0.1f, 0.1f);
                 }
 
-                // GetComponentInChildren returns the first MeshRenderer, which can be this
-                // object's own renderer rather than the ceiling.
-                MeshRenderer ceiling = GetComponentInChildren<MeshRenderer>();
-                ceiling.material = ceilMat;
+                // The ceiling is the child Initialize named so; a room built without a ceiling
+                // material has none.
+                MeshRenderer ceiling = Array.Find(GetComponentsInChildren<MeshRenderer>(), r => r.gameObject.name == "Ceiling");
+                if (ceiling != null)
+                    ceiling.material = ceilMat;
                 // itemIndex must be 0..3 here because it indexes walls.
                 walls[itemIndex].renderer.material = wallMat;
 
@@ -562,8 +562,8 @@ public class Room: MonoBehaviour
     }
 
     /// <summary>
-    /// Places this room next to room across connectedWall. Only case 0 updates coords; every offset
-    /// uses size.y, so rooms are assumed square in placement.
+    /// Places this room next to room across connectedWall and takes the matching coords; every
+    /// offset uses size.y, so rooms are assumed square in placement.
     /// </summary>
     public void PlaceRoomBasedOnConnection(Room room, int connectedWall)
     {
@@ -580,12 +580,15 @@ public class Room: MonoBehaviour
                 transform.position = room.transform.position + new Vector3(0,0,size.y);
                 break;
             case 1:
+                coords = room.coords + Vector2Int.down;
                 transform.position = room.transform.position + new Vector3(0,0,-size.y);
                 break;
             case 2:
+                coords = room.coords + Vector2Int.right;
                 transform.position = room.transform.position + new Vector3(size.y,0,0);
                 break;
             case 3:
+                coords = room.coords + Vector2Int.left;
                 transform.position = room.transform.position + new Vector3(-size.y,0,0);
                 break;
         }
@@ -629,8 +632,7 @@ public class Room: MonoBehaviour
 
     /// <summary>
     /// Marks the room visible and raises OnRoomVisualized. With impairedVisibility, walls get a
-    /// transparent fade shader and enemy and collectible models take the value of visualized from
-    /// before it is set true.
+    /// transparent fade shader and enemy and collectible models are shown with the room.
     /// </summary>
     public void VisualizeRoom(bool impairedVisibility = false)
     {
@@ -640,6 +642,7 @@ public class Room: MonoBehaviour
             wallHeight = DungeonGenerator.Instance.wallHeight;
             tileSize = DungeonGenerator.Instance.tileSize;
         }
+        visualized = true;
         if (impairedVisibility)
         {
             foreach (var wall in walls)
@@ -656,7 +659,6 @@ public class Room: MonoBehaviour
                 generatedCollectible.model.SetActive(visualized);
         }
 
-        visualized = true;
         OnRoomVisualized?.Invoke(this, visualized);
         if (puzzleIndicator != null)
         {
@@ -722,8 +724,8 @@ public class Room: MonoBehaviour
 
     /// <summary>
     /// Returns the first door whose offset from this room, shifted by half a room toward its wall,
-    /// equals room's exit on the same index; null when none match. Vector3 == compares
-    /// approximately.
+    /// equals the offset of room's exit on the same index from the door; null when none match.
+    /// Vector3 == compares approximately.
     /// </summary>
     public Door FindConnectingDoor(Room room)
     {
@@ -735,22 +737,22 @@ public class Room: MonoBehaviour
             {
                 case 0:
                     if (door.transform.position - transform.position + new Vector3(0,0,size.y/2) ==
-                        room.FindExitPosition(door.Index))
+                        room.FindExitPosition(door.Index) - door.transform.position)
                         return door;
                     break;
                 case 1:
                     if (door.transform.position-transform.position + new Vector3(0,0,-size.y/2) ==
-                        room.FindExitPosition(door.Index))
+                        room.FindExitPosition(door.Index) - door.transform.position)
                         return door;
                     break;
                 case 2:
                     if (door.transform.position-transform.position+new Vector3(size.y/2,0,0) ==
-                        room.FindExitPosition(door.Index))
+                        room.FindExitPosition(door.Index) - door.transform.position)
                         return door;
                     break;
                 case 3:
                     if (door.transform.position - transform.position + new Vector3(-size.y/2,0,0) ==
-                        room.FindExitPosition(door.Index))
+                        room.FindExitPosition(door.Index) - door.transform.position)
                         return door;
                     break;
             }
@@ -1162,8 +1164,7 @@ public class Room: MonoBehaviour
     }
 
     /// <summary>
-    /// Destroys every door, then rebuilds the wall meshes. Door references stay in doors, so
-    /// useDoor below still follows the pre-destroy entries until Unity nulls them at frame end.
+    /// Destroys every door and empties doors, then rebuilds the wall meshes without door gaps.
     /// </summary>
     public void RegenerateRoom()
     {
@@ -1179,6 +1180,7 @@ public class Room: MonoBehaviour
             if(door != null)
                 Destroy(door.gameObject);
         }
+        Array.Clear(doors, 0, doors.Length);
         for (int i = 0; i < 2; i++)
         {
             float doorPosition = 0;
