@@ -84,10 +84,13 @@ public class DungeonTests : TestBase
         // The item granted up front is never a key.
         var key = Engine.Prefab("Key").AddComponent<KeyItem>();
         Engine.Set(key, "_pivot", key.transform);
+        Engine.Set(key, "maxChance", 100f);
         for (int i = 0; i < 8; i++) gen._itemInstances[i].item = key;
         gen.ceilingMaterial = new Material(Shader.Find("Ceiling"));
         Engine.Frame();
         Assert.Equal(8, gen._itemInstances.Count(d => d.item.isKey));
+        // The key placed in the first room is the instance marked.
+        Assert.All(gen._itemInstances, d => Assert.Equal(d.room != null, d.collected));
         var wallMat = GameManager.Instance.GetLevelMaterial(GraphicSettings.materialPairType.Wall);
 
         var step = new[] { Vector2Int.up, Vector2Int.down, Vector2Int.right, Vector2Int.left };

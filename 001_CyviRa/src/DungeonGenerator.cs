@@ -362,7 +362,8 @@ public class DungeonGenerator : MonoSingleton<DungeonGenerator>
                 {
                     room.InstantiateItem(_itemInstances[i].item);
                     _itemInstances[i].room = room;
-                    CollectedItem(false);
+                    _itemInstances[i].collected = true;
+                    CollectItem(_itemInstances[i].item);
                     item = true;
                     break;
                 }
