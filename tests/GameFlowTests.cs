@@ -40,6 +40,7 @@ public class GameFlowTests : TestBase
     {
         var game = Level();
         var menu = Find<PauseMenu>();
+        var hud = UIManager.Instance;
         var container = (GameObject)Engine.Get(menu, "_container");
         bool? raised = null;
         game.OnPause += p => raised = p;
@@ -73,6 +74,7 @@ public class GameFlowTests : TestBase
         Assert.Single(Object.FindObjectsOfType<GameManager>());
         Assert.Single(Object.FindObjectsOfType<Player>());
         Assert.Single(Object.FindObjectsOfType<SFXManager>());
+        Assert.DoesNotContain(CyviRa.Systems.SubtitlesManager.onSubtitles.GetInvocationList(), d => d.Target == (object)hud);
         Assert.Equal(1f, Time.timeScale);
         Engine.Press(KeyCode.Escape);
         Engine.Frame();
@@ -97,6 +99,7 @@ public class GameFlowTests : TestBase
         Assert.False(game.Player.enabled);
         Assert.True(Panel("_losePanel").activeSelf);
         Assert.False(Panel("_winPanel").activeSelf);
+        Assert.DoesNotContain("Completed", ((TextMeshProUGUI)Engine.Get(Find<GameOverPanel>(), "_levelNumber")).text);
         Chaser.Instance.OnPlayerAttacked?.Invoke();
         Assert.Equal(0, game.PlayerHealth);
         Assert.Equal(0f, bar.Value);
@@ -133,6 +136,12 @@ public class GameFlowTests : TestBase
         game.Win();
         SaveSystem.LoadGame();
         Assert.Equal(430, SaveSystem.saveFile.playerExp);
+
+        // A level without a generation profile is won without experience.
+        game = Level(3);
+        LevelLoadGenerated.levelLoadGenerated.profile = null;
+        game.Win();
+        Assert.True(game.GameOver && Panel("_winPanel").activeSelf);
     }
 
     [Theory]

@@ -262,8 +262,8 @@ public class GameManager : MonoBehaviour
         SaveSystem.LoadGame();
 
         // Experience is granted only the first time this level is beaten, judged against the saved
-        // progress index.
-        if(SaveSystem.saveFile.currentLevel <= LevelLoadGenerated.levelLoadGenerated.profile.configurations[LevelLoadGenerated.levelLoadGenerated.profile.levelIndex].levelSaveSceneIndex)
+        // progress index; a level without a generation profile grants none.
+        if(LevelLoadGenerated.levelLoadGenerated.profile != null && SaveSystem.saveFile.currentLevel <= LevelLoadGenerated.levelLoadGenerated.profile.configurations[LevelLoadGenerated.levelLoadGenerated.profile.levelIndex].levelSaveSceneIndex)
         {
             percentage percentage = LevelLoadGenerated.levelLoadGenerated.profile.configurations[LevelLoadGenerated.levelLoadGenerated.profile.levelIndex].expPercentage;
 

@@ -45,7 +45,7 @@ public class GameOverPanel : MonoBehaviour
         _winPanel.SetActive(win);
         _losePanel.SetActive(!win);
 
-        StartCoroutine(gameOverRoutine());
+        StartCoroutine(gameOverRoutine(win));
     }
 
     public void PlayLevelUpSound()
@@ -53,9 +53,10 @@ public class GameOverPanel : MonoBehaviour
         SFXManager.Instance.PlaySfx(AudioSettings.Instance.LevelUpSound);
     }
 
-    IEnumerator gameOverRoutine()
+    IEnumerator gameOverRoutine(bool win)
     {
-        _levelNumber.text = GameplaySettings.SelectedLevel + " Completed";
+        if (win)
+            _levelNumber.text = GameplaySettings.SelectedLevel + " Completed";
 
         // Scaled wait: with time scale zero this never finishes, though nothing follows it yet.
         yield return new WaitForSeconds(_adsDelay);

@@ -60,6 +60,7 @@ public partial class UIManager : MonoBehaviour
 
     private void OnDestroy()
     {
+        SubtitlesManager.onSubtitles -= OnSubtitles;
         MusicManager.Instance.PlayTrack(false);
     }
 
