@@ -59,7 +59,7 @@ public static partial class Scenes
         g.AddComponent<BoxCollider>().isTrigger = true;
         var pivot = Make(name + "Model", g.transform, typeof(MeshRenderer));
         pivot.transform.localPosition = Vector3.up;
-        var item = Add<T>(g, ("_pivot", pivot.transform), ("_hoverSpeed", 2f), ("_hoverMagnitude", 0.002f), ("_rotationSpeed", 90f),
+        var item = Add<T>(g, ("_pivot", pivot.transform), ("_hoverSpeed", 2f), ("_hoverMagnitude", 0.06f), ("_rotationSpeed", 90f),
             ("_collectAudio", Clip("Collect")), ("minChance", minChance), ("maxChance", maxChance));
         return Set(item, fields);
     }

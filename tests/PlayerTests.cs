@@ -49,9 +49,10 @@ public class PlayerTests : TestBase
         var player = Level();
         string Hud(string field) => ((TMPro.TextMeshProUGUI)Engine.Get(UIManager.Instance, field)).text;
         Assert.Equal("0/8", Hud("_pickItemsText"));
-        var item = Item<CollectableItem>();
-        Engine.Frames(5);
+        var item = Item<CollectableItem>(("_hoverSpeed", 2f), ("_hoverMagnitude", 0.5f));
+        Engine.Frames(30);
         Assert.NotEqual(Quaternion.identity, item.model.transform.rotation);
+        Assert.InRange(item.model.transform.localPosition.y, -0.5f, 0.5f);
 
         item.SendMessage("OnTriggerEnter", Object.FindObjectOfType<Chaser>().GetComponent<Collider>());
         Assert.True(item.gameObject.activeSelf);
@@ -123,6 +124,7 @@ public class PlayerTests : TestBase
         Assert.True(player.EnterPuzzle());
         Assert.False(player.EnterPuzzle());
         player.SendFlying(target.Position);
+        float flyTime = player.flyTime;
         var walls = (List<ShatteredObject>)Engine.Get(player, "fakeWalls");
         Assert.Equal(3, walls.Count);
 
@@ -140,6 +142,11 @@ public class PlayerTests : TestBase
         player.EnterPuzzle();
         Assert.True(player.ExitPuzzle());
         Assert.Equal(Player.States.normal, player.State);
+
+        // The next flight over the same way lasts as long.
+        player.EnterPuzzle();
+        player.SendFlying(target.Position);
+        Assert.Equal(flyTime, player.flyTime);
     }
 
     [Theory]

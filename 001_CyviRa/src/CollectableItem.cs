@@ -36,6 +36,13 @@ public class CollectableItem : MonoBehaviour, IUpdateable
     public bool isKey { get { return this is KeyItem; } }
     public GameObject model { get { return _pivot.gameObject; } }
 
+    private float _hoverHeight;
+
+    private void Awake()
+    {
+        _hoverHeight = _pivot.localPosition.y;
+    }
+
     private void OnEnable()
     {
         // Registered only while enabled so the update manager never ticks a hidden item.
@@ -70,12 +77,11 @@ public class CollectableItem : MonoBehaviour, IUpdateable
 
     public void ManagedUpdate()
     {
-        // The sine term is added to the current height every frame, so the offset accumulates
-        // instead of oscillating around a fixed point.
-        _pivot.position = new Vector3(_pivot.position.x, 
-                                      _pivot.position.y + 
-                                      (Mathf.Sin(Time.time * _hoverSpeed) * _hoverMagnitude), 
-                                      _pivot.position.z);
+        // The pivot oscillates around its starting height.
+        _pivot.localPosition = new Vector3(_pivot.localPosition.x, 
+                                           _hoverHeight + 
+                                           (Mathf.Sin(Time.time * _hoverSpeed) * _hoverMagnitude), 
+                                           _pivot.localPosition.z);
 
         _pivot.Rotate(Vector3.up * _rotationSpeed * Time.deltaTime);
     }

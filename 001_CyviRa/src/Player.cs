@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 using DG.Tweening;
 
 /// <summary>
-/// Persists across scene loads and drives the room-to-room flight, which runs as a state machine of
+/// Drives the room-to-room flight, which runs as a state machine of
 /// normal, flying and standing_up in Update.
 /// </summary>
 [RequireComponent(typeof(Rigidbody))]
@@ -105,6 +105,7 @@ public class Player : MonoSingleton<Player>
 
     private weaponType _weaponType;
     private int _ammo;
+    private float _baseFlyTime;
 
     protected List<ShatteredObject> fakeWalls;
 
@@ -128,6 +129,7 @@ public class Player : MonoSingleton<Player>
         fpController.mouseLook.mouseSensitivity = fpControllerMouseSensitivity;
         fpController.walkParameters.BobEffector.EventThreshold = fpController.walkParameters.StepInterval;
         coll = GetComponent<Collider>();
+        _baseFlyTime = flyTime;
         _state = States.normal;
         
         if (!fpController)
@@ -167,9 +169,7 @@ public class Player : MonoSingleton<Player>
         if (State == States.normal)
         {
             _state = States.flying;
-            // The timer is seeded from the sensitivity value rather than zero, so the flight does
-            // not start at its beginning.
-            _stateTimer = fpControllerMouseSensitivity;
+            _stateTimer = 0;
             fpController.toggleFpController(false, true);
             value = true;
         }
@@ -218,6 +218,7 @@ public class Player : MonoSingleton<Player>
     /// </summary>
     public void SendFlying(Vector3 lookTarget)
     {
+        this.lookTarget = lookTarget;
         endPos = lookTarget + Vector3.up;
 
         //Get the start room and the target room. The start room is the one at the end of the last tunnel, and
@@ -327,9 +328,8 @@ public class Player : MonoSingleton<Player>
         // Pulls the landing point back four units (two per extra wall) so the player stops before
         // the walls.
         endPos = (endPos - ((fakeWallTangent * 2) * (fakeWalls.Count - 1)));
-        // flyTime is multiplied rather than reassigned, so each flight lengthens every later one.
-        // A distance equal to the maximum doubles it.
-        flyTime *= 1 + (distance / flyDistanceMinMax.y);
+        // Scaled from the base time, so a distance equal to the maximum doubles it.
+        flyTime = _baseFlyTime * (1 + (distance / flyDistanceMinMax.y));
 
         _state = States.flying;
         _stateTimer = 0;
