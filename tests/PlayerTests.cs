@@ -110,9 +110,19 @@ public class PlayerTests : TestBase
         Assert.Equal(4, target.hits.Last());
         Assert.Equal("5", Hud("_mag"));
 
+        // Each round loaded takes two from the reserve: one left loads none.
+        Engine.Set(pistol, "_ammoConsumption", 2);
+        player.PickWeapon(Player.weaponType.Gun, 1);
+        Assert.Equal((1, 5), (player.Ammo, pistol.CurrentMagAmmo));
+
         player.PickWeapon(Player.weaponType.Melee, 0);
         Engine.Frame();
         Assert.True(melee.gameObject.activeSelf && !pistol.gameObject.activeSelf);
+        // The knife reaches 2, the target stands 3 away.
+        int hits = target.hits.Count;
+        Engine.Press(KeyCode.Mouse0);
+        Engine.Frame();
+        Assert.Equal(hits, target.hits.Count);
         Assert.Empty(Engine.Exceptions);
     }
 

@@ -104,18 +104,17 @@ public class WeaponHandler : MonoBehaviour {
             _animator.SetBool("reload", true);
 
             int missingAmmo = _magSize - _currentMagAmmo;
-            // The check compares reserve with missing rounds but consumes them times
-            // _ammoConsumption. With 3 missing and a consumption of 2, a reserve of 3 passes yet 6
-            // is requested.
-            if (_player.Ammo >= missingAmmo)
+            // Each round takes _ammoConsumption from the reserve: with 3 missing and a consumption
+            // of 2, a reserve of 3 loads one round for 2.
+            if (_player.Ammo >= missingAmmo * _ammoConsumption)
             {
                 _currentMagAmmo = _magSize;
                 _player.ConsumeAmmo(missingAmmo * _ammoConsumption);
             }
             else
             {
-                _currentMagAmmo += _player.Ammo;
-                _player.ConsumeAmmo(_player.Ammo);
+                _currentMagAmmo += _player.Ammo / _ammoConsumption;
+                _player.ConsumeAmmo(_player.Ammo / _ammoConsumption * _ammoConsumption);
             }
         }
         else
@@ -162,12 +161,13 @@ public class WeaponHandler : MonoBehaviour {
         if (_shootParticles != null) _shootParticles.Play();
 
         #region Hit Reg
-        // The first ray comes from the camera to find the aimed point. The second goes from the
-        // muzzle to that point, so cover between weapon and target takes the hit.
+        // The first ray comes from the camera to find the aimed point within the attack range. The
+        // second goes from the muzzle to that point, so cover between weapon and target takes the
+        // hit.
         Ray ray = new Ray(_player.cam.transform.position, _player.cam.transform.forward);
 
         RaycastHit genericHit;
-        Physics.Raycast(ray, out genericHit, 99999, _attackLayer);
+        Physics.Raycast(ray, out genericHit, _attackRange, _attackLayer);
 
         IDamageable hit = null;
         RaycastHit hitReg = default;
