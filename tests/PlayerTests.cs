@@ -49,9 +49,10 @@ public class PlayerTests : TestBase
         var player = Level();
         string Hud(string field) => ((TMPro.TextMeshProUGUI)Engine.Get(UIManager.Instance, field)).text;
         Assert.Equal("0/8", Hud("_pickItemsText"));
-        var item = Item<CollectableItem>();
-        Engine.Frames(5);
+        var item = Item<CollectableItem>(("_hoverSpeed", 2f), ("_hoverMagnitude", 0.5f));
+        Engine.Frames(30);
         Assert.NotEqual(Quaternion.identity, item.model.transform.rotation);
+        Assert.InRange(item.model.transform.localPosition.y, -0.5f, 0.5f);
 
         item.SendMessage("OnTriggerEnter", Object.FindObjectOfType<Chaser>().GetComponent<Collider>());
         Assert.True(item.gameObject.activeSelf);
@@ -109,9 +110,19 @@ public class PlayerTests : TestBase
         Assert.Equal(4, target.hits.Last());
         Assert.Equal("5", Hud("_mag"));
 
+        // Each round loaded takes two from the reserve: one left loads none.
+        Engine.Set(pistol, "_ammoConsumption", 2);
+        player.PickWeapon(Player.weaponType.Gun, 1);
+        Assert.Equal((1, 5), (player.Ammo, pistol.CurrentMagAmmo));
+
         player.PickWeapon(Player.weaponType.Melee, 0);
         Engine.Frame();
         Assert.True(melee.gameObject.activeSelf && !pistol.gameObject.activeSelf);
+        // The knife reaches 2, the target stands 3 away.
+        int hits = target.hits.Count;
+        Engine.Press(KeyCode.Mouse0);
+        Engine.Frame();
+        Assert.Equal(hits, target.hits.Count);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -123,6 +134,7 @@ public class PlayerTests : TestBase
         Assert.True(player.EnterPuzzle());
         Assert.False(player.EnterPuzzle());
         player.SendFlying(target.Position);
+        float flyTime = player.flyTime;
         var walls = (List<ShatteredObject>)Engine.Get(player, "fakeWalls");
         Assert.Equal(3, walls.Count);
 
@@ -140,6 +152,11 @@ public class PlayerTests : TestBase
         player.EnterPuzzle();
         Assert.True(player.ExitPuzzle());
         Assert.Equal(Player.States.normal, player.State);
+
+        // The next flight over the same way lasts as long.
+        player.EnterPuzzle();
+        player.SendFlying(target.Position);
+        Assert.Equal(flyTime, player.flyTime);
     }
 
     [Theory]
