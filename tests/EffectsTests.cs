@@ -132,7 +132,7 @@ public class EffectsTests : TestBase
     }
 
     [Fact]
-    public void RequestedSimulationRunsUnderTheManagerForItsDuration()
+    public void RequestedSimulationRunsInThePhysicsSceneForItsDuration()
     {
         new GameObject("Managers", typeof(UpdateManager));
         var manager = Add<PhysicsSimulatorManager>(new GameObject("Simulator"), ("_simulationDuration", .5f));
@@ -145,10 +145,16 @@ public class EffectsTests : TestBase
         Engine.Seconds(.9f);
         Same(room, debris.transform.parent);
         Engine.Seconds(.2f);
-        Equal((Vector3.right * 2, manager.transform, true), (piece.position, debris.transform.parent, (bool)Engine.Get(manager, "_simulating")));
+        Equal((Vector3.right * 2, (Transform)null, "PhysicsSimulatorScene", true), (piece.position, debris.transform.parent, debris.gameObject.scene.name, (bool)Engine.Get(manager, "_simulating")));
         Engine.Seconds(.5f);
         // The pieces' lifetimes ran out
         Equal((room, false, false), (debris.transform.parent, debris.enabled, piece.gameObject.activeSelf));
+        // A representation's first copy is left as a root of the physics scene
+        var shape = new GameObject("Shape").AddComponent<BoxCollider>();
+        Engine.Set(manager, "_simulableColliders", new Collider[] { shape, shape, shape });
+        manager.AddSimulableRepresentation(room.gameObject.AddComponent<BoxCollider>());
+        Engine.Frame();
+        Equal(new Transform[] { null }, Object.FindObjectsOfType<BoxCollider>().Where(c => c.gameObject.scene.name == "PhysicsSimulatorScene").Select(c => c.transform.parent));
     }
 
     [Fact]

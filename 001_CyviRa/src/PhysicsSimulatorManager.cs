@@ -26,17 +26,19 @@ public class PhysicsSimulatorManager : MonoBehaviour {
         internal bool _simulatingSet;
 
         /// <summary>
-        /// Reparents the object under the manager and moves it into the physics scene, or restores
-        /// its recorded parent and scene.
+        /// Moves the object, as a root, into the physics scene, or restores its recorded scene and
+        /// then its parent; only a root object can move between scenes.
         /// </summary>
         public void SimulationMode (bool simulation) {
-            _object.transform.parent =
-                simulation ? _instance.transform : _parent;
+            _object.transform.parent = null;
             _object.enabled = simulation;
             SceneManager.MoveGameObjectToScene (
                 _object.gameObject,
                 simulation ? _instance._physicsSceneBase : _scene
             );
+            if (!simulation) {
+                _object.transform.parent = _parent;
+            }
             _simulating = simulation;
             // Keeping _simulatingSet equal to _simulating lets LateUpdate apply a mode change only
             // once.
@@ -88,7 +90,7 @@ public class PhysicsSimulatorManager : MonoBehaviour {
             Transform parent = obj.transform.parent;
             Scene scene = obj.gameObject.scene;
 
-            obj.transform.parent = _instance.transform;
+            obj.transform.parent = null;
 
             SceneManager.MoveGameObjectToScene (
                 obj.gameObject,
@@ -128,6 +130,7 @@ public class PhysicsSimulatorManager : MonoBehaviour {
             body.gameObject.AddComponent<PoolObjectLifetime> ();
         }
 
+        colliders[0].transform.parent = null;
         SceneManager.MoveGameObjectToScene (
             colliders[0].gameObject,
             _instance._physicsSceneBase

@@ -46,7 +46,11 @@ namespace UnityEngine.SceneManagement
             return s;
         }
 
-        public static void MoveGameObjectToScene(GameObject go, Scene scene) { go.sceneValue = scene; }
+        public static void MoveGameObjectToScene(GameObject go, Scene scene)
+        {
+            if (go.transform.parent != null) throw new System.ArgumentException("Gameobject is not a root in a scene");
+            go.sceneValue = scene;
+        }
 
         public static void LoadScene(string sceneName) { Engine.RequestScene(sceneName); }
 
