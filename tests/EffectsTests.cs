@@ -106,20 +106,25 @@ public class EffectsTests : TestBase
     public void DoorsMovePanelsPlaySoundsAndSwingAwayFromInteractor()
     {
         Component[] auto = { Door<AutoDoor>(), Door<DoubleAutoDoor>(true) }, panel = { Door<BasicDoor>(), Door<DoubleDoor>(true), Door<TrapDoor>() };
-        foreach (var (message, who, a, b, clip) in new[] { ("OnTriggerEnter", "Stranger", 10f, 16f, null),
-            ("OnTriggerEnter", "LocalPlayer", 13f, 7f, "Open"), ("OnTriggerExit", "LocalPlayer", 10f, 16f, "Close") })
+        // The double door's panels split as its toggle moves them
+        foreach (var (message, who, a, a2, b, clip) in new[] { ("OnTriggerEnter", "Stranger", 10f, 10f, 16f, null),
+            ("OnTriggerEnter", "LocalPlayer", 13f, 7f, 13f, "Open"), ("OnTriggerExit", "LocalPlayer", 10f, 10f, 16f, "Close") })
         {
             foreach (var door in auto) door.SendMessage(message, new GameObject(who).AddComponent<BoxCollider>());
             Engine.Frame();
-            Equal(new[] { (a, 0f, clip), (a, b, clip) }, auto.Select(State));
+            Equal(new[] { (a, 0f, clip), (a2, b, clip) }, auto.Select(State));
         }
+        // Toggled with nobody in its trigger, the double auto door stays open for a frame
         foreach (var (basic, a, b, clip) in new[] { ("doorOpenF", 7f, 13f, "Open"), ("doorClose", 10f, 16f, "Close") })
         {
-            foreach (var (door, method) in panel.Zip(new[] { basic, "doorOpenClose", "doorOpenClose" })) door.SendMessage(method);
-            Equal(new[] { (a, 0f, clip), (a, b, clip), (a, 0f, clip) }, panel.Select(State));
+            foreach (var (door, method) in panel.Append(auto[1]).Zip(new[] { basic, "doorOpenClose", "doorOpenClose", "doorOpenClose" })) door.SendMessage(method);
+            Engine.Frame();
+            Equal(new[] { (a, 0f, clip), (a, b, clip), (a, 0f, clip), (a, b, clip) }, panel.Append(auto[1]).Select(State));
         }
 
-        var pivot = new GameObject("Pivot").transform;
+        // The pivot's frame is turned half round: the door swings from its local angle
+        var pivot = Child("Pivot", new GameObject("Frame").transform);
+        pivot.parent.Rotate(0, 180, 0);
         var swing = Add<AutomaticDoor>(new GameObject("Door", typeof(AudioSource)), ("_pivot", pivot), ("_openAngle", 80f), ("_openSpeed", 10f), ("_closeSpeed", 10f));
         Engine.Frame();
         // From -X it opens to 80, then closes; from behind (+X) it opens to -80

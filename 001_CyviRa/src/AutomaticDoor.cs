@@ -26,7 +26,7 @@ public partial class AutomaticDoor : MonoBehaviour {
     void Start () {
         _opened = false;
         _interacting = false;
-        _initialAngle = _pivot.rotation.eulerAngles.y;
+        _initialAngle = _pivot.localEulerAngles.y;
     }
 
     public void Open (GameObject interactor) {

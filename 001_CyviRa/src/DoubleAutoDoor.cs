@@ -24,6 +24,8 @@ public class DoubleAutoDoor : MonoBehaviour
             audioChild.GetComponent<AudioSource>().clip = openSound;
             audioChild.GetComponent<AudioSource>().Play();
             doorOpen = true;
+            // Held open, though nobody is in the trigger, until toggled again or passed through
+            inTrigger = true;
             //Open
             Vector3 newPosition = transform.position + new Vector3(0f, -3f, 0f);
             // Toggle opening puts doorChild 3 below and doorChild2 3 above, so with the parent at
@@ -59,11 +61,11 @@ public class DoubleAutoDoor : MonoBehaviour
                 audioChild.GetComponent<AudioSource>().Play();
                 doorOpen = true;
                 //Open
-                Vector3 newPosition = transform.position + new Vector3(0f, 3f, 0f);
-                // Trigger opening uses the opposite signs: parent at y 10 gives doorChild 13 and
-                // doorChild2 7, while closed is 10 and 16.
+                Vector3 newPosition = transform.position + new Vector3(0f, -3f, 0f);
+                // Opens as the toggle does: parent at y 10 gives doorChild 7 and doorChild2 13,
+                // while closed is 10 and 16.
                 doorChild.transform.position = newPosition;
-                Vector3 newPosition2 = transform.position + new Vector3(0f, -3f, 0f);
+                Vector3 newPosition2 = transform.position + new Vector3(0f, 3f, 0f);
                 doorChild2.transform.position = newPosition2;
             }
         }
@@ -81,8 +83,8 @@ public class DoubleAutoDoor : MonoBehaviour
     // Constantly updates the door to close or open it based on the player's proximity
     void Update()
     {
-        // Closes on the first frame the player is outside, including after an open through
-        // doorOpenClose.
+        // Closes on the first frame after the player has left; an open through doorOpenClose
+        // holds until toggled again or the player has passed through.
         if (inTrigger == false && doorOpen == true)
         {
 
