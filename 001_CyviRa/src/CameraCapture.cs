@@ -32,7 +32,7 @@ public class CameraCapture : MonoBehaviour
         Camera.fieldOfView = 90f;
         Camera.aspect = 1f;
 
-        // A new render texture is made for each capture and left unreleased after use.
+        // A new render texture is made for each capture and destroyed after use.
         RenderTexture screenTexture = new RenderTexture(_size.x, _size.y, 16);
         Camera.targetTexture = screenTexture;
         RenderTexture.active = screenTexture;
@@ -50,6 +50,8 @@ public class CameraCapture : MonoBehaviour
 
         Camera.targetTexture = null;
         RenderTexture.active = null;
+        Destroy(screenTexture);
+        Destroy(renderedTexture);
 
         fileCounter += 1;
     }
@@ -87,6 +89,8 @@ public class CameraCapture : MonoBehaviour
                     tex.SetPixel(x + i * _size.x, y, renderedTexture.GetPixel(x, y));
                 }
             }
+            Destroy(screenTexture);
+            Destroy(renderedTexture);
         }
 
         // Rotation is reset to identity afterwards, losing whatever rotation the camera had
@@ -138,6 +142,10 @@ public class CameraCapture : MonoBehaviour
 
         Camera.targetTexture = null;
         RenderTexture.active = null;
+        Destroy(fromAboveTexture);
+        Destroy(renderedTextureAbove);
+        Destroy(renderedTextureBelow);
+        Destroy(tex);
 
         fileCounter += 1;
     }
