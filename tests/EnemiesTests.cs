@@ -166,6 +166,27 @@ public class EnemiesTests : TestBase
     }
 
     [Fact]
+    public void TheUnseenStalkerJumpsOnlyToADoorFlaggedForIt()
+    {
+        var stalker = LevelWithStalker();
+        Engine.Seconds(3f);
+        stalker.transform.position = Ahead(-4f);
+        Room room = DungeonGenerator.Instance.dungeon[1, 0];
+        room.Teleports = new Room.Teleport[4];
+        for (int i = 0; i < 4; i++)
+            room.Teleports[i] = new Room.Teleport { Stalker = i == 2, Point = new GameObject().transform };
+        for (int i = 0; i < 4; i++)
+            room.Teleports[i].Point.position = Ahead(-6f) + Player.Instance.transform.right * (i * 2f);
+        for (int i = 0; i < 3; i++)
+        {
+            room.VisualizeRoom();
+            Engine.Seconds(2.5f);
+            Assert.Equal(room.Teleports[2].Point.position.x, stalker.transform.position.x, 3);
+            Assert.Equal(room.Teleports[2].Point.position.z, stalker.transform.position.z, 3);
+        }
+    }
+
+    [Fact]
     public void ShootingTheStalkerMakesItScaryForAWhileThatFurtherHitsExtend()
     {
         var stalker = LevelWithStalker();

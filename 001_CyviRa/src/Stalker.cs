@@ -297,7 +297,8 @@ public class Stalker : MonoBehaviour, IDamageable, Enemy
 
         // Keeps the ghost's own height and takes only the door's x and z, so it stays at floor
         // level.
-        var point = room.Teleports[Random.Range(0, room.Teleports.Length)].Point;
+        var teleports = room.Teleports.Where(a => a.Stalker).ToArray();
+        var point = teleports[Random.Range(0, teleports.Length)].Point;
         if (!_visible)
         {
             transform.position = new Vector3(point.transform.position.x, transform.position.y, point.transform.position.z);
