@@ -1,3 +1,6 @@
+using System.ComponentModel;
+using System.IO;
+using CyviRa.Settings;
 using CyviRa.Tools;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -34,5 +37,19 @@ public class StartTests : TestBase
         Assert.True(audio.AudioMixer.GetFloat("MusicVolume", out var music));
         Assert.Equal(0f, sfx, 3);
         Assert.Equal(0f, music, 3);
+
+        string folder = Path.Combine(Engine.DataPath, "Resources");
+        Directory.CreateDirectory(folder);
+        File.WriteAllText(Path.Combine(folder, "TaggedSettings.json"), "{ \"volume\": 0.5 }");
+        Engine.ResourceFolders.Add(folder);
+        try { Assert.Equal(0.5f, TaggedSettings.Instance.volume); }
+        finally { Engine.ResourceFolders.Remove(folder); }
+    }
+
+    [Description("another attribute, listed first"), EasySettings]
+    public class TaggedSettings : EasySettingsProvider<TaggedSettings>
+    {
+        public float volume;
+        public override void RuntimeInit() { }
     }
 }

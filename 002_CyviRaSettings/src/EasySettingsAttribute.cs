@@ -3,7 +3,7 @@ using System;
 namespace CyviRa.Settings
 {
     /// <summary>
-    /// Read from T's first own attribute; path joins displayPath and filename.
+    /// Read from T's own EasySettings attribute; path joins displayPath and filename.
     /// </summary>
     public class EasySettingsAttribute : Attribute
     {

@@ -19,7 +19,7 @@ namespace CyviRa.Settings
 
         private static EasySettingsAttribute Attribute =>
             _attribute ?? (_attribute = (EasySettingsAttribute)
-                System.Attribute.GetCustomAttributes(typeof(T), false)[0]
+                System.Attribute.GetCustomAttribute(typeof(T), typeof(EasySettingsAttribute), false)
             );
 
         private void OnEnable()
@@ -70,6 +70,7 @@ namespace CyviRa.Settings
                 UnityEditor.AssetDatabase.SaveAssets();
                 #else
                 Debug.LogError($"Failed to find an asset for EasySettings-{typeof(T).Name}.");
+                settings = CreateInstance<T>();
                 #endif
             }
 
@@ -82,7 +83,7 @@ namespace CyviRa.Settings
         {
             var filename = Attribute.filename ?? typeof(T).Name;
             return string.IsNullOrWhiteSpace(Attribute.displayPath) ?
-                filename : Path.Combine(Attribute.displayPath, filename);
+                filename : Path.Combine(Attribute.displayPath, filename).Replace('\\', '/');
         }
 
         public abstract void RuntimeInit();
