@@ -114,12 +114,12 @@ public class EffectsTests : TestBase
             Engine.Frame();
             Equal(new[] { (a, 0f, clip), (a2, b, clip) }, auto.Select(State));
         }
-        // Toggled with nobody in its trigger, the double auto door stays open for a frame
+        // Toggled with nobody in their triggers, the auto doors stay open
         foreach (var (basic, a, b, clip) in new[] { ("doorOpenF", 7f, 13f, "Open"), ("doorClose", 10f, 16f, "Close") })
         {
-            foreach (var (door, method) in panel.Append(auto[1]).Zip(new[] { basic, "doorOpenClose", "doorOpenClose", "doorOpenClose" })) door.SendMessage(method);
+            foreach (var (door, method) in panel.Concat(auto).Zip(new[] { basic, "doorOpenClose", "doorOpenClose", "doorOpenClose", "doorOpenClose" })) door.SendMessage(method);
             Engine.Frame();
-            Equal(new[] { (a, 0f, clip), (a, b, clip), (a, 0f, clip), (a, b, clip) }, panel.Append(auto[1]).Select(State));
+            Equal(new[] { (a, 0f, clip), (a, b, clip), (a, 0f, clip), (a, 0f, clip), (a, b, clip) }, panel.Concat(auto).Select(State));
         }
 
         // The pivot's frame is turned half round: the door swings from its local angle

@@ -23,6 +23,8 @@ public class AutoDoor : MonoBehaviour
             audioChild.GetComponent<AudioSource>().clip = openSound;
             audioChild.GetComponent<AudioSource>().Play();
             doorOpen = true;
+            // Held open, though nobody is in the trigger, until toggled again or passed through
+            inTrigger = true;
             //Open
             Vector3 newPosition = transform.position + new Vector3(0f, -3f, 0f);
             // Positions are set from this object's position rather than added to the child's, so
@@ -75,8 +77,8 @@ public class AutoDoor : MonoBehaviour
     // Constantly updates the door to close or open it based on the player's proximity
     void Update()
     {
-        // This also closes a door opened through doorOpenClose while the player is outside the
-        // zone.
+        // Closes on the first frame after the player has left; an open through doorOpenClose
+        // holds until toggled again or the player has passed through.
         if (inTrigger == false && doorOpen == true)
         {
 
