@@ -1,14 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using CyviRa;
 using CyviRa.Utilities;
 using UnityEngine;
 using Random = UnityEngine.Random;
 
-#nullable enable
 /// <summary>
 /// Implements IDamageable so damage code can reach the chaser without knowing its concrete type.
 /// </summary>
@@ -66,7 +64,7 @@ public class Chaser : MonoSingleton<Chaser>, IDamageable, Enemy
 
   public bool Chasing
   {
-    [MethodImpl(MethodImplOptions.NoInlining)] get
+    get
     {
       return chasing;
     }
@@ -74,19 +72,17 @@ public class Chaser : MonoSingleton<Chaser>, IDamageable, Enemy
 
   public bool Dead
   {
-    [MethodImpl(MethodImplOptions.NoInlining)] get
+    get
     {
       return _currentHealth <= 0;
     }
   }
 
-  [MethodImpl(MethodImplOptions.NoInlining)]
   private void OnEnable()
   {
     AddDamageable(this);
   }
 
-  [MethodImpl(MethodImplOptions.NoInlining)]
   private void OnDisable()
   {
     RemoveDamageable(this);
@@ -95,7 +91,6 @@ public class Chaser : MonoSingleton<Chaser>, IDamageable, Enemy
   /// <summary>
   /// Seeing the chaser's room starts a chase of random length, unless one is on.
   /// </summary>
-  [MethodImpl(MethodImplOptions.NoInlining)]
   public void PlayerSawRoom(Room room)
   {
     if (room != currentRoom || Dead)
@@ -116,7 +111,6 @@ public class Chaser : MonoSingleton<Chaser>, IDamageable, Enemy
   /// In teleport mode the chaser jumps once per chase teleportRoomDistance rooms along its way to
   /// the player's new room.
   /// </summary>
-  [MethodImpl(MethodImplOptions.NoInlining)]
   public void PlayerEnteredRoom(Room room)
   {
     if (!chasing || !willTeleportWhenChasing || teleportedDuringChase)
@@ -134,7 +128,6 @@ public class Chaser : MonoSingleton<Chaser>, IDamageable, Enemy
   /// door by chanceOfChoosingRandomEntry; unseen, it also busts through a shut door on its way.
   /// Unseen and not chasing, it may teleport to a random room.
   /// </summary>
-  [MethodImpl(MethodImplOptions.NoInlining)]
   protected void MoveToNextRoom([Optional] Room room, bool teleport = false)
   {
     if (room == null)
@@ -175,14 +168,12 @@ public class Chaser : MonoSingleton<Chaser>, IDamageable, Enemy
       PlayerSawRoom(room);
   }
 
-  [MethodImpl(MethodImplOptions.NoInlining)]
   public void Initialize(Room startRoom)
   {
     _justSpawned = true;
     MoveToNextRoom(startRoom, true);
   }
 
-  [MethodImpl(MethodImplOptions.NoInlining)]
   private void Awake()
   {
     _collider = GetComponent<Collider>();
@@ -190,7 +181,6 @@ public class Chaser : MonoSingleton<Chaser>, IDamageable, Enemy
     _currentHealth = GameplaySettings.Instance.GetChaserHealth(GameplaySettings.SelectedLevel);
   }
 
-  [MethodImpl(MethodImplOptions.NoInlining)]
   private void Start()
   {
     player = Player.Instance;
@@ -200,7 +190,6 @@ public class Chaser : MonoSingleton<Chaser>, IDamageable, Enemy
   /// Walks to the centre of its room, or to the player in the same room, then on to the next
   /// room; catching the player or running out of chase time sends it away to a hidden room.
   /// </summary>
-  [MethodImpl(MethodImplOptions.NoInlining)]
   private void Update()
   {
     if (Dead)
@@ -250,7 +239,6 @@ public class Chaser : MonoSingleton<Chaser>, IDamageable, Enemy
   /// <summary>
   /// At no health the chaser falls as a ragdoll and despawns after the delay.
   /// </summary>
-  [MethodImpl(MethodImplOptions.NoInlining)]
   public void Damage(int damage, Vector3 hitPoint, float force)
   {
     if (Dead)
@@ -266,26 +254,22 @@ public class Chaser : MonoSingleton<Chaser>, IDamageable, Enemy
     _despawnDelay.Reset();
   }
 
-  [MethodImpl(MethodImplOptions.NoInlining)]
   public void AddDamageable(IDamageable dmg)
   {
     DamageablesManager.WorldDamageables[gameObject] = dmg;
   }
 
-  [MethodImpl(MethodImplOptions.NoInlining)]
   public void RemoveDamageable(IDamageable dmg)
   {
     DamageablesManager.WorldDamageables.Remove(gameObject);
   }
 
-  [MethodImpl(MethodImplOptions.NoInlining)]
   public void Initialize3DModel()
   {
     if (model == null)
       model = rend.gameObject;
   }
 
-  [MethodImpl(MethodImplOptions.NoInlining)]
   private void StopChase()
   {
     chasing = false;
@@ -293,7 +277,6 @@ public class Chaser : MonoSingleton<Chaser>, IDamageable, Enemy
     MusicManager.Instance.PlayTrack(false);
   }
 
-  [MethodImpl(MethodImplOptions.NoInlining)]
   private void PlayRandomSound(AudioClip[] clips)
   {
     source.PlayOneShot(clips[Random.Range(0, clips.Length)]);
@@ -302,7 +285,6 @@ public class Chaser : MonoSingleton<Chaser>, IDamageable, Enemy
   /// <summary>
   /// Rooms joined to room through an open door, or through any door while the chaser is unseen.
   /// </summary>
-  [MethodImpl(MethodImplOptions.NoInlining)]
   private List<Room> Neighbours(Room room)
   {
     List<Room> res = new List<Room>();
@@ -319,7 +301,6 @@ public class Chaser : MonoSingleton<Chaser>, IDamageable, Enemy
   /// The shortest way through the doors Neighbours takes from the chaser's room to target, without
   /// the chaser's room; empty when target is that room or cannot be reached.
   /// </summary>
-  [MethodImpl(MethodImplOptions.NoInlining)]
   private List<Room> PathTo(Room target)
   {
     Dictionary<Room, Room> previous = new Dictionary<Room, Room> { { currentRoom, null } };
@@ -346,7 +327,6 @@ public class Chaser : MonoSingleton<Chaser>, IDamageable, Enemy
   /// <summary>
   /// A random room other than the player's, one the player does not see if there is any.
   /// </summary>
-  [MethodImpl(MethodImplOptions.NoInlining)]
   private Room RandomHiddenRoom()
   {
     return DungeonGenerator.Instance.dungeon.Cast<Room>().Where(r => r != DungeonGenerator.Instance.currentRoom)

@@ -1,9 +1,7 @@
 using System.Collections;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.Events;
 
-#nullable disable
 public class DelayEvent : MonoBehaviour
 {
   [SerializeField]
@@ -15,14 +13,12 @@ public class DelayEvent : MonoBehaviour
   [SerializeField]
   private UnityEvent _onTimeOut;
 
-  [MethodImpl(MethodImplOptions.NoInlining)]
   private void OnEnable()
   {
     if (_autoStart)
       Trigger();
   }
 
-  [MethodImpl(MethodImplOptions.NoInlining)]
   public void Trigger()
   {
     Trigger(_time);
@@ -31,7 +27,6 @@ public class DelayEvent : MonoBehaviour
   /// <summary>
   /// Float overload, so UnityEvents that pass a single float value can bind to it.
   /// </summary>
-  [MethodImpl(MethodImplOptions.NoInlining)]
   public void Trigger(float time)
   {
     _onStart.Invoke();

@@ -1,9 +1,7 @@
 using System.Collections;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.Events;
 
-#nullable disable
 public partial class LifetimeEvent : MonoBehaviour
 {
   [SerializeField]
@@ -22,7 +20,6 @@ public partial class LifetimeEvent : MonoBehaviour
   /// <summary>
   /// Public and parameterless, so it can be wired as a UnityEvent target in the Inspector.
   /// </summary>
-  [MethodImpl(MethodImplOptions.NoInlining)]
   public void Trigger()
   {
     StopAllCoroutines();

@@ -1,8 +1,6 @@
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.Events;
 
-#nullable disable
 public class OnTriggerEvent : MonoBehaviour
 {
   [SerializeField]
@@ -11,7 +9,6 @@ public class OnTriggerEvent : MonoBehaviour
   /// <summary>
   /// Unity sends this only when a trigger collider and a Rigidbody are involved.
   /// </summary>
-  [MethodImpl(MethodImplOptions.NoInlining)]
   private void OnTriggerEnter(Collider other)
   {
     _onTriggerEnter.Invoke();

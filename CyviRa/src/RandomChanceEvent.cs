@@ -1,8 +1,6 @@
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.Events;
 
-#nullable disable
 public class RandomChanceEvent : MonoBehaviour
 {
   /// <summary>
@@ -14,7 +12,6 @@ public class RandomChanceEvent : MonoBehaviour
   [SerializeField]
   private UnityEvent _event;
 
-  [MethodImpl(MethodImplOptions.NoInlining)]
   public void Trigger()
   {
     if (Random.Range(0f, 100f) < _chances)

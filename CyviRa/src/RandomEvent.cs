@@ -1,8 +1,6 @@
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.Events;
 
-#nullable disable
 public class RandomEvent : MonoBehaviour
 {
   /// <summary>
@@ -11,7 +9,6 @@ public class RandomEvent : MonoBehaviour
   [SerializeField]
   private UnityEvent[] _events;
 
-  [MethodImpl(MethodImplOptions.NoInlining)]
   public void Trigger()
   {
     _events[Random.Range(0, _events.Length)].Invoke();

@@ -1,8 +1,6 @@
-using System.Runtime.CompilerServices;
 using CyviRa.Utilities;
 using UnityEngine;
 
-#nullable disable
 public partial class RandomRangeEvent : MonoBehaviour
 {
   [SerializeField]
@@ -13,7 +11,6 @@ public partial class RandomRangeEvent : MonoBehaviour
   /// <summary>
   /// Public and parameterless, so other UnityEvents can call it from the Inspector.
   /// </summary>
-  [MethodImpl(MethodImplOptions.NoInlining)]
   public void Trigger()
   {
     _onTrigger.Invoke(_range.GetRandom());

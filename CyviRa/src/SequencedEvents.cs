@@ -1,8 +1,6 @@
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.Events;
 
-#nullable disable
 public class SequencedEvents : MonoBehaviour
 {
   [SerializeField]
@@ -14,7 +12,6 @@ public class SequencedEvents : MonoBehaviour
   /// </summary>
   private int _currentEvent;
 
-  [MethodImpl(MethodImplOptions.NoInlining)]
   public void Trigger()
   {
     if (_currentEvent >= _events.Length)
