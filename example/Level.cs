@@ -137,11 +137,11 @@ public static partial class Scenes
     static PropHandler PlacedProps()
     {
         var g = Prefab("PlacedProps");
-        var data = new PlacedProps.PropData();
-        Set(data, ("_prefab", Prefab("Crate", typeof(MeshRenderer), typeof(BoxCollider))), ("_randomizeRotation", true));
+        var crate = new PlacedProps.PropData();
+        Set(crate, ("_prefab", Prefab("Crate", typeof(MeshRenderer), typeof(BoxCollider))), ("_randomizeRotation", true));
         var ceiling = new PlacedProps.PropData();
         Set(ceiling, ("_prefab", Prefab("Cobweb", typeof(MeshRenderer))), ("_inCeling", true));
-        return Add<PlacedProps>(g, ("_props", new[] { data, ceiling }), ("_maxProps._minRange", 1f), ("_maxProps._maxRange", 3f));
+        return Add<PlacedProps>(g, ("_props", new[] { crate, ceiling }), ("_maxProps._minRange", 1f), ("_maxProps._maxRange", 3f));
     }
 
     static PropHandler WindowProps()

@@ -67,14 +67,14 @@ public class AudioSettings : EasySettingsProvider<AudioSettings>
 
     public void SetSFX(float value)
     {
-        ToggleAudioMixerGroup(MIXER_GROUP_SFX, value);
+        SetAudioMixerGroupVolume(MIXER_GROUP_SFX, value);
 
         SFX = value;
     }
 
     public void SetMusic(float value)
     {
-        ToggleAudioMixerGroup(MIXER_GROUP_MUSIC, value);
+        SetAudioMixerGroupVolume(MIXER_GROUP_MUSIC, value);
 
         music = value;
     }
@@ -84,7 +84,7 @@ public class AudioSettings : EasySettingsProvider<AudioSettings>
     /// linearly to -80..+20 dB; e.g. 0.8 gives 0 dB and 0.5 gives -30 dB. Values outside 0..1 are
     /// clamped by Lerp.
     /// </summary>
-    private void ToggleAudioMixerGroup(string groupName, float value)
+    private void SetAudioMixerGroupVolume(string groupName, float value)
     {
         float db = Mathf.Lerp(-80f, 20f, value);
 

@@ -339,7 +339,7 @@ public class DungeonGenerator : MonoSingleton<DungeonGenerator>
     public void RandomizeRoom(Room room)
     {
         int rand;
-        bool item = false;
+        bool itemPlaced = false;
 
         // Example: 12 rooms, 5 collected, 7 needed gives 12 - 5 = 7 <= 7, so a key is
         // auto-collected to keep the goal reachable.
@@ -364,7 +364,7 @@ public class DungeonGenerator : MonoSingleton<DungeonGenerator>
                     _itemInstances[i].room = room;
                     _itemInstances[i].collected = true;
                     CollectItem(_itemInstances[i].item);
-                    item = true;
+                    itemPlaced = true;
                     break;
                 }
             }
@@ -372,14 +372,14 @@ public class DungeonGenerator : MonoSingleton<DungeonGenerator>
 
             // Weapons are offered only when no item was placed and fewer than 3 instances remain;
             // each placed weapon is added as already collected.
-            if (item == false && _itemInstances.Count < 3)
+            if (itemPlaced == false && _itemInstances.Count < 3)
             {
-                float unlucky = Random.Range(0, 100);
+                float weaponRandom = Random.Range(0, 100);
                 for (int i = 0; i < _weaponsDatabase.Length; i++)
                 {
                     if (
-                        unlucky >= _weaponsDatabase[i].minChance &&
-                        unlucky <= _weaponsDatabase[i].maxChance)
+                        weaponRandom >= _weaponsDatabase[i].minChance &&
+                        weaponRandom <= _weaponsDatabase[i].maxChance)
                     {
                         room.InstantiateItem(_weaponsDatabase[i]);
                         _itemInstances.Add(new DungeonGenerator.ItemInstanceData

@@ -290,9 +290,9 @@ public class Player : MonoSingleton<Player>
             }
         }
 
-        Vector2 mtPlanar = new Vector2(startPos.x, startPos.z);
-        Vector2 ampPlanar = new Vector2(endPos.x, endPos.z);
-        float distance = Vector2.Distance(mtPlanar, ampPlanar);
+        Vector2 startPlanar = new Vector2(startPos.x, startPos.z);
+        Vector2 endPlanar = new Vector2(endPos.x, endPos.z);
+        float distance = Vector2.Distance(startPlanar, endPlanar);
         // Planar distance ignores height and is clamped to the configured range before scaling the
         // flight time.
         distance = Mathf.Clamp(distance, flyDistanceMinMax.x, flyDistanceMinMax.y);

@@ -508,7 +508,7 @@ public class Stalker : MonoBehaviour, IDamageable, Enemy
             Player.Instance.transform.position.z));
     }
 
-    private bool IsOutsideAngle(float threshold)
+    private bool IsInAngleIgnoringWalls(float threshold)
     {
         // Compares the cosine of the angle between the player's forward and the direction to the
         // ghost. For example, a threshold of 30 needs a dot product above about 0.866.
@@ -533,7 +533,7 @@ public class Stalker : MonoBehaviour, IDamageable, Enemy
 
         // The facing line is drawn two units behind the head, and its colour shows the result of
         // the stare angle test.
-        Gizmos.color = IsOutsideAngle(_stareAngle) ? Color.green : Color.red;
+        Gizmos.color = IsInAngleIgnoringWalls(_stareAngle) ? Color.green : Color.red;
         Gizmos.DrawLine(Player.Instance.cam.transform.position, transform.position);
         Gizmos.DrawLine(Player.Instance.cam.transform.position,
             Player.Instance.cam.transform.position - Player.Instance.cam.transform.forward * 2);
