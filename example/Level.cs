@@ -47,9 +47,9 @@ public static partial class Scenes
         cam.tag = "MainCamera";
         cam.transform.localPosition = new Vector3(0f, 0.8f, 0f);
         Add<ScreenShake>(cam, ("_container", head.transform));
-        var fp = Add<FirstPersonAIO>(g, ("fpCamera", cam.transform));
+        Add<FirstPersonAIO>(g, ("fpCamera", cam.transform));
         WeaponHandler Rig(string name, int damage, int mag, float cooldown, string sound) => Add<WeaponHandler>(Make(name, cam.transform, typeof(Animator), typeof(AudioSource)),
-            ("_attackCooldown._time", cooldown), ("_reloadTime._time", 1f), ("_attackRange", mag > 0 ? 50f : 2f), ("_attackLayer", (LayerMask)~0),
+            ("_attackCooldown._time", cooldown), ("_reloadTime._time", 1f), ("_attackRange", mag > 0 ? 50f : 2f), ("_attackLayer", (LayerMask)Physics.AllLayers),
             ("_fireSounds", new[] { Clip(sound) }), ("_hitSounds", new[] { Clip("Hit") }), ("_reloadSounds", new[] { Clip("Reload") }),
             ("_emptyFireSounds", new[] { Clip("Empty") }), ("_damage", damage), ("_damageForce", 200f), ("_magSize", mag), ("_ammoConsumption", 1));
         var pistol = Rig("Pistol", 1, 6, 0.4f, "Shot");

@@ -234,8 +234,7 @@ public class Room: MonoBehaviour
             walls[i].mesh.triangles = walls[i].filter.mesh.triangles;
             walls[i].mesh.normals = walls[i].filter.mesh.normals;
 
-            BoxCollider collider = wall.AddComponent<BoxCollider>();
-            walls[i].collider1 = collider;
+            walls[i].collider1 = wall.AddComponent<BoxCollider>();
         }
         
         //EW walls
@@ -273,8 +272,7 @@ public class Room: MonoBehaviour
             walls[i].mesh.triangles = walls[i].filter.mesh.triangles;
             walls[i].mesh.normals = walls[i].filter.mesh.normals;
 
-            BoxCollider collider = wall.AddComponent<BoxCollider>();
-            walls[i].collider1 = collider;
+            walls[i].collider1 = wall.AddComponent<BoxCollider>();
         }
         
         //Ceiling
@@ -517,7 +515,7 @@ public class Room: MonoBehaviour
                 // itemIndex must be 0..3 here because it indexes walls.
                 walls[itemIndex].renderer.material = wallMat;
 
-                GameObject graffity = Instantiate(wallPrefab,
+                Instantiate(wallPrefab,
                     (walls[itemIndex].gameObject.transform.position - transform.position).normalized *
                     (wallThickness / 2 + wallThickness / 80) + transform.position,
                     walls[itemIndex].gameObject.transform.rotation, transform);

@@ -47,7 +47,7 @@ public class SettingsMenu : MonoBehaviour
 			_music.value = Settings.GetFloat(_musicKey, 0.75f);
 			_look.value = Settings.GetFloat(_lookKey, 0.50f);
 
-			_player = GameManager.Instance.Player.GetComponent<FirstPersonAIO>();
+			_player = GameManager.Instance.Player;
 			// Captured once so later look changes are offsets from this value rather than
 			// compounding.
 			_baseSensitivity = _player.sensitivity;
